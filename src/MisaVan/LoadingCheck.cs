@@ -1,0 +1,50 @@
+using UnityEngine;
+
+namespace MisaVan
+{
+    /// <summary>
+    /// Hides a loading object that stays visible for more than 10 seconds after the app resumes.
+    /// </summary>
+    public class LoadingCheck : MonoBehaviour
+    {
+        private bool isObjectEnable;
+        private float time;
+
+        void OnDisable()
+        {
+            // The countdown runs only after a resume, so disabling stops it until the next resume.
+            isObjectEnable = false;
+            time = 0;
+        }
+
+        private void OnApplicationPause(bool pause)
+        {
+            if (! pause)
+            {
+                Debug.Log("Un pause");
+                if (gameObject.activeInHierarchy)
+                {
+                    // Only a resume while the object is active in the hierarchy starts the
+                    // countdown.
+                    isObjectEnable = true;
+                    time = 0;
+                }
+            }
+        }
+
+        void Update()
+        {
+            if (isObjectEnable)
+            {
+                time += Time.deltaTime;
+                // Seconds of unscaled-by-pause frame time; for example, at 60 fps this fires after
+                // about 601 frames.
+                if (time > 10)
+                {
+                    gameObject.SetActive(false);
+                    time = 0;
+                }
+            }
+        }
+    }
+}
