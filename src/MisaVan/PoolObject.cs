@@ -42,7 +42,7 @@ namespace MisaVan
             }
         }
 
-        public GameObject CreateObject(Vector3 localPosition, Quaternion rotation = default(Quaternion))
+        public GameObject CreateObject(Vector3 localPosition = default(Vector3), Quaternion rotation = default(Quaternion))
         {
             if (PrefabObject == null)
             {

@@ -58,6 +58,11 @@ namespace Spine
 
         public event AnimationState.TrackEntryDelegate Complete;
 
+        public Animation Animation
+        {
+            get { return animation; }
+        }
+
         internal void OnComplete()
         {
             Complete?.Invoke(this);
@@ -98,7 +103,7 @@ namespace Spine
             return entry;
         }
 
-        internal TrackEntry GetCurrent(int trackIndex)
+        public TrackEntry GetCurrent(int trackIndex)
         {
             tracks.TryGetValue(trackIndex, out TrackEntry entry);
             return entry;

@@ -126,6 +126,7 @@ namespace UnityEngine
             Paused = false;
             QuitRequested = false;
             Notices.Clear();
+            NoticeShown = null;
             Errors.Clear();
             Scenes.Clear();
             ScreenWidth = 1080;

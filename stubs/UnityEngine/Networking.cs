@@ -36,7 +36,16 @@ namespace UnityEngine
                 Engine.Post(() => Finish(0, string.Empty, "Cannot resolve destination host"));
                 return;
             }
-            HttpRequestMessage request = new HttpRequestMessage(body == null ? HttpMethod.Get : HttpMethod.Post, url);
+            HttpRequestMessage request;
+            try
+            {
+                request = new HttpRequestMessage(body == null ? HttpMethod.Get : HttpMethod.Post, url);
+            }
+            catch (Exception e) when (e is UriFormatException || e is InvalidOperationException)
+            {
+                Engine.Post(() => Finish(0, string.Empty, "Invalid address: " + url));
+                return;
+            }
             if (body != null)
             {
                 request.Content = new ByteArrayContent(body);

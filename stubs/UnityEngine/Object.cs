@@ -10,7 +10,6 @@ namespace UnityEngine
     {
     }
 
-    [AttributeUsage(AttributeTargets.Field)]
     public sealed class HideInInspector : Attribute
     {
     }

@@ -1,0 +1,11 @@
+namespace Framework.Analytics
+{
+    public enum AnalyticsSDK
+    {
+        Flurry,
+        Facebook,
+        Firebase,
+        Fabric,
+        AppsFlyer
+    }
+}
