@@ -91,8 +91,7 @@ namespace Player
                         Engine.Online = true;
                         break;
                     case "quit":
-                        Engine.QuitRequested = true;
-                        break;
+                        return false;
                     default:
                         output.WriteLine("unknown command: " + words[0]);
                         break;

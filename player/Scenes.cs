@@ -461,7 +461,11 @@ namespace Player
             guide.PanelHelp = guide.gameObject;
             guide.BtnGuideAnimator = ui.UIGamePlay.BtnGuide.GetComponent<Animator>();
             guide.ParticleGuide = ui.UIGamePlay.ParticleGuide;
-            Fill(guide, guide.transform, "TranformGuide", "BtnX", "ImgDescriptionAdvanced", "SpriteBtnAdvanced", "SpriteDescriptionAdvanced");
+            RectTransform viewport = (RectTransform)Ui("Viewport", guide.transform).transform;
+            viewport.sizeDelta = new Vector2(900, 1200);
+            viewport.gameObject.AddComponent<RectMask2D>();
+            Fill(guide, viewport, "TranformGuide");
+            Fill(guide, guide.transform, "BtnX", "ImgDescriptionAdvanced", "SpriteBtnAdvanced", "SpriteDescriptionAdvanced");
             EventTrigger drag = guide.TranformGuide.gameObject.AddComponent<EventTrigger>();
             drag.triggers.Add(new EventTrigger.Entry { eventID = EventTriggerType.PointerDown });
             drag.triggers[0].callback.AddListener(guide.StartMove);

@@ -90,6 +90,11 @@ namespace Player
                 }
                 s.AppendLine();
             }
+            List<string> raised = cells.Where(c => c.GetComponent<ShowBGBlock>().BGBlock.sortingOrder >= 12).Select(c => c.Row + "," + c.Col).ToList();
+            if (raised.Count > 0)
+            {
+                s.AppendLine("highlighted: " + (raised.Count == cells.Count ? "the whole board" : string.Join(" ", raised)));
+            }
             GameLogic logic = GameLogic.Instance;
             Block[] slots = { logic.Block1, logic.Block2, logic.Block3 };
             s.AppendLine("slots:" + string.Concat(Enumerable.Range(0, 3).Where(i => i < 2 || logic.BGBlock3.activeInHierarchy)
@@ -144,7 +149,7 @@ namespace Player
         /// </summary>
         private static bool Tree(Transform t, int depth, StringBuilder s, bool all)
         {
-            if (!t.gameObject.activeInHierarchy && !all)
+            if (!t.gameObject.activeInHierarchy && !all || Masked(t))
             {
                 return false;
             }
@@ -167,6 +172,25 @@ namespace Player
             s.AppendLine(line.Length > 0 ? " " + line : string.Empty);
             s.Append(below);
             return true;
+        }
+
+        /// <summary>
+        /// Outside the rectangle of a RectMask2D above it, an object is not drawn.
+        /// </summary>
+        private static bool Masked(Transform t)
+        {
+            for (Transform p = t.parent; p != null; p = p.parent)
+            {
+                if (p.GetComponent<RectMask2D>() != null)
+                {
+                    Vector2 size = ((RectTransform)p).sizeDelta;
+                    Vector3 d = t.position - p.position;
+                    return t.GetComponent<Text>() != null || t.GetComponent<Image>() != null
+                        ? System.Math.Abs(d.x) > size.x / 2 || System.Math.Abs(d.y) > size.y / 2
+                        : false;
+                }
+            }
+            return false;
         }
 
         public static string PathOf(GameObject go)

@@ -145,6 +145,7 @@ namespace UnityEngine
         /// </summary>
         public static void Shutdown()
         {
+            NoticeShown = null;
             Invoke(() =>
             {
                 foreach (GameObject go in objects.ToList())

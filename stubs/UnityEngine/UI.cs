@@ -138,6 +138,13 @@ namespace UnityEngine.UI
         }
     }
 
+    /// <summary>
+    /// Shows only what lies inside the object's rectangle (its sizeDelta around it).
+    /// </summary>
+    public class RectMask2D : UIBehaviour
+    {
+    }
+
     public class Selectable : UIBehaviour
     {
         [SerializeField]
