@@ -143,6 +143,13 @@ namespace Player
                 throw new ArgumentException("slot " + slot + " holds no piece");
             }
             Block cell = Cell(row, col);
+            Vector3 last;
+            do
+            {
+                last = piece.transform.position;
+                Engine.Frame();
+            }
+            while (Distance(last, piece.transform.position) > 0.001f);
             Camera cam = Camera.main;
             Vector3 from = cam.WorldToScreenPoint(piece.transform.position);
             Vector3 to = cam.WorldToScreenPoint(cell.transform.position - new Vector3(0, 1.35f, 0));
