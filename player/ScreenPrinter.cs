@@ -149,7 +149,7 @@ namespace Player
         /// </summary>
         private static bool Tree(Transform t, int depth, StringBuilder s, bool all)
         {
-            if (!t.gameObject.activeInHierarchy && !all || Masked(t))
+            if (!all && (!t.gameObject.activeInHierarchy || Masked(t)))
             {
                 return false;
             }

@@ -1799,7 +1799,7 @@ namespace MisaVan
                     lastLastItemCheck = Blocks[row - 2, col - 2].Items[1].Type != ItemType.NONE ? Blocks[row - 2, col - 2].Items[1].Type : Blocks[row - 2, col - 2].Items[0].Type;
                 }
 
-                if (lastItemCheck != ItemType.NONE)
+                if (currentType != ItemType.NONE && lastItemCheck != ItemType.NONE)
                 {
                     if (lastItemCheck == currentType || currentType == ItemType.FULL_ITEM || lastItemCheck == ItemType.FULL_ITEM)
                     {
@@ -1874,7 +1874,7 @@ namespace MisaVan
                     lastLastItemCheck = Blocks[row - 2, col + 2].Items[1].Type != ItemType.NONE ? Blocks[row - 2, col + 2].Items[1].Type : Blocks[row - 2, col + 2].Items[0].Type;
                 }
 
-                if (lastItemCheck != ItemType.NONE)
+                if (currentType != ItemType.NONE && lastItemCheck != ItemType.NONE)
                 {
                     if (lastItemCheck == currentType || currentType == ItemType.FULL_ITEM || lastItemCheck == ItemType.FULL_ITEM)
                     {

@@ -156,7 +156,7 @@ namespace MisaVan
             // overlay is hidden.
             if (PlayerPrefs.GetInt("TotalScoreUnloclAdvancedMode") < 100)
             {
-                PanelLockAdvancedMode.SetActive(true);
+                HandleOpenLockPanel();
                 return;
             }
 
