@@ -365,7 +365,13 @@ namespace Player
             unlock.PanelUnlockBooster = Add<Image>("PanelUnlockBooster", play, false);
             Transform overlay = unlock.PanelUnlockBooster.transform;
             Fill(unlock, overlay, "positionBoosterSpine1", "positionBoosterSpine2", "positionBoosterSpine3", "positionBoosterSpine4", "ImgLock", "ImgBooster1", "ImgBooster2", "ImgBooster3", "ImgBooster4");
-            Off(unlock.ImgLock, unlock.ImgBooster1, unlock.ImgBooster2, unlock.ImgBooster3, unlock.ImgBooster4);
+            GameObject[] flying = { unlock.ImgLock, unlock.ImgBooster1, unlock.ImgBooster2, unlock.ImgBooster3, unlock.ImgBooster4 };
+            string[] art = { "Lock", names[0], names[1], names[2], names[3] };
+            for (int i = 0; i < flying.Length; i++)
+            {
+                flying[i].AddComponent<Image>().sprite = new Sprite(art[i]);
+                flying[i].SetActive(false);
+            }
             unlock.AnimationUnlock = Graphic("AnimationUnlock", overlay, false, Anim("animation", 1.5f));
             unlock.AnimationShowBooster = Graphic("AnimationShowBooster", overlay, false, Anim("animation", 1.5f), Anim("volcano", 1.5f), Anim("seagulls", 1.5f), Anim("magicstar", 1.5f));
         }

@@ -90,7 +90,8 @@ namespace Player
                 }
                 s.AppendLine();
             }
-            List<string> raised = cells.Where(c => c.GetComponent<ShowBGBlock>().BGBlock.sortingOrder >= 12).Select(c => c.Row + "," + c.Col).ToList();
+            List<string> raised = cells.Where(c => c.GetComponent<ShowBGBlock>().BGBlock.sortingOrder >= 12 || c.Items[0].GetComponent<SpriteRenderer>().sortingOrder >= 13)
+                .OrderBy(c => c.Row * 10 + c.Col).Select(c => c.Row + "," + c.Col).ToList();
             if (raised.Count > 0)
             {
                 s.AppendLine("highlighted: " + (raised.Count == cells.Count ? "the whole board" : string.Join(" ", raised)));

@@ -580,10 +580,10 @@ namespace MisaVan
                 {
                     case BoosterType.BOOSTER1:
                         {
-                            // A video refill moves the step to IAP, where nothing more is offered.
-                            // Any other purchase type moves it to WATCH_VIDEO, where the IAP
-                            // refill is offered next.
-                            GameLogic.Instance.StepBuyMoreBooster1 = typeBuy == TypeBuyBooster.ADS ? StepBuyMoreBooster.IAP : StepBuyMoreBooster.WATCH_VIDEO;
+                            // A video refill moves the step to WATCH_VIDEO, where the IAP refill is
+                            // offered next. A bought refill moves it to IAP, where nothing more is
+                            // offered.
+                            GameLogic.Instance.StepBuyMoreBooster1 = typeBuy == TypeBuyBooster.WATCH_VIDEO_ADS ? StepBuyMoreBooster.WATCH_VIDEO : StepBuyMoreBooster.IAP;
                             totalAdd = 3;
                             // Sets the use count to 3 instead of adding to it, so any uses left
                             // are replaced.
@@ -592,21 +592,21 @@ namespace MisaVan
                         }
                     case BoosterType.BOOSTER2:
                         {
-                            GameLogic.Instance.StepBuyMoreBooster2 = typeBuy == TypeBuyBooster.ADS ? StepBuyMoreBooster.IAP : StepBuyMoreBooster.WATCH_VIDEO;
+                            GameLogic.Instance.StepBuyMoreBooster2 = typeBuy == TypeBuyBooster.WATCH_VIDEO_ADS ? StepBuyMoreBooster.WATCH_VIDEO : StepBuyMoreBooster.IAP;
                             totalAdd = 3;
                             GameLogic.Instance.TimeHelpSwitchItems = totalAdd;
                             break;
                         }
                     case BoosterType.BOOSTER3:
                         {
-                            GameLogic.Instance.StepBuyMoreBooster3 = typeBuy == TypeBuyBooster.ADS ? StepBuyMoreBooster.IAP : StepBuyMoreBooster.WATCH_VIDEO;
+                            GameLogic.Instance.StepBuyMoreBooster3 = typeBuy == TypeBuyBooster.WATCH_VIDEO_ADS ? StepBuyMoreBooster.WATCH_VIDEO : StepBuyMoreBooster.IAP;
                             totalAdd = 3;
                             GameLogic.Instance.TimeHelpRemoveItem = totalAdd;
                             break;
                         }
                     case BoosterType.BOOSTER4:
                         {
-                            GameLogic.Instance.StepBuyMoreBooster4 = typeBuy == TypeBuyBooster.ADS ? StepBuyMoreBooster.IAP : StepBuyMoreBooster.WATCH_VIDEO;
+                            GameLogic.Instance.StepBuyMoreBooster4 = typeBuy == TypeBuyBooster.WATCH_VIDEO_ADS ? StepBuyMoreBooster.WATCH_VIDEO : StepBuyMoreBooster.IAP;
                             totalAdd = 3;
                             GameLogic.Instance.TimeHelpRainbow = totalAdd;
                             break;
