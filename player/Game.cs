@@ -133,7 +133,7 @@ namespace Player
 
         /// <summary>
         /// Presses on slot piece 1, 2 or 3, moves the pointer until the piece is over the board
-        /// cell, and lets go.
+        /// cell, and lets go; a piece that does not land is back in its slot by the end.
         /// </summary>
         public void Drag(int slot, int row, int col)
         {
@@ -166,7 +166,7 @@ namespace Player
             }
             Engine.Frame();
             Engine.SetPointer(to, false);
-            Engine.Frame();
+            Engine.Run(0.3f);
         }
 
         public void Tap(int row, int col)

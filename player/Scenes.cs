@@ -289,6 +289,7 @@ namespace Player
             Animate(g.BtnGuide.gameObject, Controller("Sparkle", Loop("Sparkle", 1)));
             Fill(g, g.BtnGuide.transform, "ParticleGuide");
             Fill(g, g.BtnUndo.transform, "TxtTimeUndo", "BtnBuyMoreUndo");
+            g.BtnBuyMoreUndo.AddComponent<Image>().sprite = new Sprite("BuyMore");
             g.BtnUndo.gameObject.SetActive(false);
 
             GameObject content = Ui("ContentScore", play);
