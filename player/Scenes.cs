@@ -501,6 +501,7 @@ namespace Player
             UIGameOver o = ui.UIGameOver;
             Fill(o, canvas, "PanelNoMoves", "PanelGameOver");
             Fill(o, o.PanelNoMoves.transform, "ImgBlur");
+            o.ImgBlur.sprite = new Sprite("Blur");
             o.AnimationNoSpace = Graphic("AnimationNoSpace", o.PanelNoMoves.transform, true, Anim("animation", 2));
             Transform panel = o.PanelGameOver.transform;
             Fill(o, panel, "BtnPanelCancelOMC", "TxtStatusGameOver", "TxtScore", "TxtHighScore", "PanelWatchVideo", "BtnReturnHomeOMC", "BtnPlayAgain", "BtnHome", "PanelShareFacebook");
