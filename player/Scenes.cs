@@ -278,6 +278,7 @@ namespace Player
             Fill(g, score.transform, "TxtScore", "TransformHighestScore", "PositionCenter", "ParticleFirework");
             Fill(g, g.TransformHighestScore, "TxtHighestScore");
             At(g.TransformHighestScore, 300, 0);
+            g.ParticleFirework.AddComponent<Image>().sprite = new Sprite("Fireworks");
             g.ParticleFirework.SetActive(false);
             g.ObjectShowScoreBonus = Ui("ObjectShowScoreBonus", score.transform, false);
             Txt("TxtBonus", g.ObjectShowScoreBonus.transform, "+100");
@@ -288,6 +289,7 @@ namespace Player
             g.BtnPauseGame.gameObject.AddComponent<Image>();
             Animate(g.BtnGuide.gameObject, Controller("Sparkle", Loop("Sparkle", 1)));
             Fill(g, g.BtnGuide.transform, "ParticleGuide");
+            g.ParticleGuide.AddComponent<Image>().sprite = new Sprite("Sparkles");
             Fill(g, g.BtnUndo.transform, "TxtTimeUndo", "BtnBuyMoreUndo");
             g.BtnBuyMoreUndo.AddComponent<Image>().sprite = new Sprite("BuyMore");
             g.BtnUndo.gameObject.SetActive(false);
@@ -561,6 +563,7 @@ namespace Player
 
             Fill(g, canvas, "PanelLoading", "PanelConnection", "PanelShowInfo", "PanelQuitGame", "PanelCantBack");
             g.PanelLoading.AddComponent<LoadingCheck>();
+            Txt("TxtLoading", g.PanelLoading.transform, "Loading...");
             Fill(g, g.PanelConnection.transform, "TxtConnection", "BtnXConnection");
             Fill(g, g.PanelShowInfo.transform, "TxtShowInfo", "BtnShowInfo");
             Fill(g, g.PanelQuitGame.transform, "TxtQuitGame", "BtnOkQuitGame", "BtnCancelQuitGame");

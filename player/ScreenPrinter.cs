@@ -45,6 +45,11 @@ namespace Player
             return s.ToString();
         }
 
+        private static T Find<T>() where T : Component
+        {
+            return Engine.Objects.Select(o => o.GetComponent<T>()).First(c => c != null);
+        }
+
         public static IEnumerable<Block> BoardCells()
         {
             if (GameLogic.Instance == null)
@@ -77,7 +82,7 @@ namespace Player
                 return;
             }
             int size = cells.Max(c => c.Row) + 1;
-            string flag = Engine.Objects.Select(o => o.GetComponent<FlagAnimation>()).FirstOrDefault(f => f != null)?.FlagSpine.AnimationName ?? "-";
+            string flag = Find<FlagAnimation>().FlagSpine.AnimationName ?? "-";
             s.AppendLine("board " + size + "x" + size + " (bottom and top gem per cell), flag " + flag.Substring(flag.LastIndexOf('_') + 1));
             s.AppendLine("    " + string.Concat(Enumerable.Range(0, size).Select(c => " " + c + " ")));
             for (int row = 0; row < size; row++)
@@ -99,9 +104,13 @@ namespace Player
             GameLogic logic = GameLogic.Instance;
             Block[] slots = { logic.Block1, logic.Block2, logic.Block3 };
             s.AppendLine("slots:" + string.Concat(Enumerable.Range(0, 3).Where(i => i < 2 || logic.BGBlock3.activeInHierarchy)
-                .Select(i => "  " + (i + 1) + ": " + (slots[i].gameObject.activeInHierarchy ? Piece(slots[i]) : "--"))));
-            Bird bird = Engine.Objects.Select(o => o.GetComponent<Bird>()).FirstOrDefault(b => b != null);
-            if (bird != null && bird.BirdObj.activeInHierarchy)
+                .Select(i => "  " + (i + 1) + ": " + (slots[i].gameObject.activeInHierarchy ? Piece(slots[i]) + Playing(slots[i].gameObject) : "--"))));
+            ParticleSystem leaves = Find<FlagAnimation>().particleLeaf;
+            if (leaves.gameObject.activeInHierarchy && leaves.isPlaying)
+            {
+                s.AppendLine("leaves are blowing in the wind");
+            }
+            if (Find<Bird>().BirdObj.activeInHierarchy)
             {
                 s.AppendLine("the bird is flying over the board");
             }
@@ -127,22 +136,26 @@ namespace Player
             {
                 parts.Add("[input]");
             }
-            Sprite sprite = go.GetComponent<Image>()?.sprite;
-            if (sprite != null)
+            Object art = (Object)go.GetComponent<Image>()?.sprite ?? go.GetComponent<RawImage>()?.texture;
+            if (art != null && go.GetComponent<Graphic>().enabled)
             {
-                parts.Add("<" + sprite.name + ">");
+                parts.Add("<" + art.name + ">");
             }
             SkeletonGraphic spine = go.GetComponent<SkeletonGraphic>();
             if (spine != null && spine.AnimationState.GetCurrent(0) != null)
             {
                 parts.Add("(animation " + spine.AnimationState.GetCurrent(0).Animation.Name + ")");
             }
+            parts.Add(Playing(go).Trim());
+            return string.Join(" ", parts.Where(p => p.Length > 0));
+        }
+
+        private static string Playing(GameObject go)
+        {
             Animator animator = go.GetComponent<Animator>();
-            if (animator != null && animator.isActiveAndEnabled && animator.currentState != null && animator.currentState != "None")
-            {
-                parts.Add("(playing " + animator.currentState + ")");
-            }
-            return string.Join(" ", parts);
+            return animator != null && animator.isActiveAndEnabled && animator.playingState != null
+                ? " (playing " + animator.playingState + ")"
+                : string.Empty;
         }
 
         /// <summary>

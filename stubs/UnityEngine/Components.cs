@@ -304,11 +304,11 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The state playing now (shown by the player).
+        /// The state playing now, while its clip runs (shown by the player).
         /// </summary>
-        public string currentState
+        public string playingState
         {
-            get { return state; }
+            get { return clip != null && (clip.isLooping || clipTime < clip.length) ? state : null; }
         }
 
         public static int StringToHash(string name)
