@@ -449,7 +449,8 @@ namespace Player
                 item.StartScript.listActiveStar = new GameObject[tiers[i]];
                 for (int k = 0; k < tiers[i]; k++)
                 {
-                    item.StartScript.listActiveStar[k] = Obj("Star" + (k + 1), item.StartScript.transform, false);
+                    item.StartScript.listActiveStar[k] = Add<Image>("Star" + (k + 1), item.StartScript.transform, false).gameObject;
+                    item.StartScript.listActiveStar[k].GetComponent<Image>().sprite = new Sprite("Star");
                 }
                 c.ItemAchievement[i] = item;
             }

@@ -141,6 +141,11 @@ namespace Player
             {
                 parts.Add("<" + art.name + ">");
             }
+            Image image = go.GetComponent<Image>();
+            if (image != null && image.fillAmount < 1)
+            {
+                parts.Add("(filled " + Mathf.RoundToInt(image.fillAmount * 100) + "%)");
+            }
             SkeletonGraphic spine = go.GetComponent<SkeletonGraphic>();
             if (spine != null && spine.AnimationState.GetCurrent(0) != null)
             {

@@ -43,6 +43,7 @@ namespace MisaVan
 
         void Start()
         {
+            Init();
             AddListener();
         }
 
