@@ -35,10 +35,10 @@ namespace Tests
         }
 
         /// <summary>
-        /// A player who has seen the story video and done both tutorials, with these prefs too,
-        /// on the home screen.
+        /// A data folder of a player who has seen the story video and done both tutorials, with
+        /// these prefs too.
         /// </summary>
-        public static Play Returning(params (string, int)[] prefs)
+        public static string ReturningData(params (string, int)[] prefs)
         {
             string dir = NewFolder();
             JsonObject all = new JsonObject();
@@ -47,9 +47,15 @@ namespace Tests
                 all[key] = new JsonObject { ["int"] = value };
             }
             File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), all.ToJsonString());
-            Play play = new Play(dir);
-            play.Do("wait 2");
-            return play;
+            return dir;
+        }
+
+        /// <summary>
+        /// Such a player, started and on the home screen.
+        /// </summary>
+        public static Play Returning(params (string, int)[] prefs)
+        {
+            return new Play(ReturningData(prefs)).Do("wait 2");
         }
 
         public Play Do(params string[] commands)
