@@ -397,6 +397,12 @@ namespace MisaVan
                 }
             }
 
+            // The reminder permission is asked once, when the final screen first shows.
+            if (GameLogic.Instance.IsFirstTimeShowNotification && BtnHome.gameObject.activeSelf)
+            {
+                Singleton<EventBroadcast>.Instance.ShowNotificationPopup();
+            }
+
             Singleton<GameCenterManager>.Instance.PostScoreToLeaderboard();
             Singleton<GameCenterManager>.Instance.ReportAchievement();
 

@@ -87,7 +87,7 @@ namespace MisaVan
             PanelNotification.SetActive(false);
             // After closing, the tracked screen goes back to the score screen that matches the
             // current game mode.
-            GameLogic.Instance.CurrentScreenView = GameLogic.Instance.CurrentGameMode == GameMode.CLASSIC ? ScreenView.Scr_Score :ScreenView.Scr_SeasonScore;
+            GameLogic.Instance.CurrentScreenView = GameLogic.Instance.CurrentGameMode == GameMode.CLASSIC ? ScreenView.Scr_GameOver_Classic : ScreenView.Scr_GameOver_Advanced;
             TrackingManager.TrackingTapButton(TapButtonName.btn_close_notification);
         }
 
