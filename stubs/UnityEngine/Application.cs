@@ -214,7 +214,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Writes to Player.log in the data folder, not to the screen.
+    /// Writes to Player.log in the data folder, not to the screen; each start begins a new log.
     /// </summary>
     public class Debug
     {
@@ -223,7 +223,7 @@ namespace UnityEngine
         internal static void Open(string path)
         {
             log?.Dispose();
-            log = new StreamWriter(path, true, new UTF8Encoding(false));
+            log = new StreamWriter(path, false, new UTF8Encoding(false));
         }
 
         internal static void Flush()
