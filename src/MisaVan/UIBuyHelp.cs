@@ -463,7 +463,7 @@ namespace MisaVan
         {
             PanelBuyTimeUse.SetActive(false);
             EventBroadcast.Instance.SetBlockInitCanClick(true);
-            GameLogic.Instance.CurrentScreenView = GameLogic.Instance.CurrentGameMode == GameMode.CLASSIC ? ScreenView.Scr_Classic : ScreenView.Scr_Arcade;
+            GameLogic.Instance.CurrentScreenView = GameLogic.Instance.CurrentGameMode == GameMode.CLASSIC ? ScreenView.Scr_GamePlay_Classic : ScreenView.Scr_GamePlay_Advanced;
             TrackingManager.TrackingTapButton(btnCloseBoosterType);
         }
 
@@ -525,7 +525,7 @@ namespace MisaVan
                 BtnPlusHelp.gameObject.SetActive(false);
                 BtnLock.gameObject.SetActive(false);
                 PanelBuyTimeUse.SetActive(false);
-                GameLogic.Instance.CurrentScreenView = GameLogic.Instance.CurrentGameMode == GameMode.CLASSIC ? ScreenView.Scr_Classic : ScreenView.Scr_Arcade;
+                GameLogic.Instance.CurrentScreenView = GameLogic.Instance.CurrentGameMode == GameMode.CLASSIC ? ScreenView.Scr_GamePlay_Classic : ScreenView.Scr_GamePlay_Advanced;
                 EventBroadcast.Instance.SetBlockInitCanClick(true);
                 // Stores the unlocked flag permanently. After this, HandleResetHelp and
                 // HandleSetTimeHelp treat the booster as unlocked in later games.
@@ -573,7 +573,7 @@ namespace MisaVan
                 BtnPlusHelp.gameObject.SetActive(false);
                 BtnLock.gameObject.SetActive(false);
                 PanelBuyTimeUse.SetActive(false);
-                GameLogic.Instance.CurrentScreenView = GameLogic.Instance.CurrentGameMode == GameMode.CLASSIC ? ScreenView.Scr_Classic : ScreenView.Scr_Arcade;
+                GameLogic.Instance.CurrentScreenView = GameLogic.Instance.CurrentGameMode == GameMode.CLASSIC ? ScreenView.Scr_GamePlay_Classic : ScreenView.Scr_GamePlay_Advanced;
                 EventBroadcast.Instance.SetBlockInitCanClick(true);
                 var totalAdd = 0;
                 switch (boosterType)

@@ -469,8 +469,8 @@ namespace MisaVan
 
             GameLogic.Instance.CurrentScreenView =
                 GameLogic.Instance.CurrentGameMode == GameMode.CLASSIC
-                    ? ScreenView.Scr_Classic_Gameplay
-                    : ScreenView.Scr_Adventure_Gameplay;
+                    ? ScreenView.Scr_GamePlay_Classic
+                    : ScreenView.Scr_GamePlay_Advanced;
 
             TrackingManager.TrackingTapButton(TapButtonName.btn_close_pause);
         }
@@ -498,8 +498,8 @@ namespace MisaVan
 
             GameLogic.Instance.CurrentScreenView =
                 GameLogic.Instance.CurrentGameMode == GameMode.CLASSIC
-                    ? ScreenView.Scr_Classic_Gameplay
-                    : ScreenView.Scr_Adventure_Gameplay;
+                    ? ScreenView.Scr_GamePlay_Classic
+                    : ScreenView.Scr_GamePlay_Advanced;
 
             //save highest score current
             if (GameLogic.Instance.CurrentGameMode == GameMode.ADVENTURE)

@@ -202,7 +202,7 @@ namespace MisaVan
 
             PanelHelp.SetActive(false);
             // Returns the screen-view state to whichever board mode is active.
-            GameLogic.Instance.CurrentScreenView = GameLogic.Instance.CurrentGameMode == GameMode.CLASSIC ? ScreenView.Classic : ScreenView.Advanced;
+            GameLogic.Instance.CurrentScreenView = GameLogic.Instance.CurrentGameMode == GameMode.CLASSIC ? ScreenView.Scr_GamePlay_Classic : ScreenView.Scr_GamePlay_Advanced;
             TrackingManager.TrackingTapButton(TapButtonName.btn_close_guide);
         }
 

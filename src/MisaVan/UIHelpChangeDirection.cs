@@ -134,7 +134,7 @@ namespace MisaVan
 
             AnimatorChangeDirection.Play(HashId.CancelHelpDirection);
             Singleton<EventBroadcast>.Instance.SetBlockInitCanClick(true);
-            GameLogic.Instance.CurrentScreenView = GameLogic.Instance.CurrentGameMode == GameMode.CLASSIC ? ScreenView.Classic : ScreenView.Advanced;
+            GameLogic.Instance.CurrentScreenView = GameLogic.Instance.CurrentGameMode == GameMode.CLASSIC ? ScreenView.Scr_GamePlay_Classic : ScreenView.Scr_GamePlay_Advanced;
             TrackingManager.TrackingTapButton(TapButtonName.btn_close_booster1);
         }
 
@@ -171,7 +171,7 @@ namespace MisaVan
             BtnX.transform.DOScale(Vector3.one, 1).OnComplete(() =>
             {
                 Singleton<EventBroadcast>.Instance.SetBlockInitCanClick(true);
-                GameLogic.Instance.CurrentScreenView = GameLogic.Instance.CurrentGameMode == GameMode.CLASSIC ? ScreenView.Classic : ScreenView.Advanced;
+                GameLogic.Instance.CurrentScreenView = GameLogic.Instance.CurrentGameMode == GameMode.CLASSIC ? ScreenView.Scr_GamePlay_Classic : ScreenView.Scr_GamePlay_Advanced;
             });
         }
 

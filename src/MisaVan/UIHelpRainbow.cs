@@ -136,7 +136,7 @@ namespace MisaVan
         {
             PanelHelpRainbow.SetActive(false);
             Singleton<EventBroadcast>.Instance.SetBlockInitCanClick(true);
-            GameLogic.Instance.CurrentScreenView = GameLogic.Instance.CurrentGameMode == GameMode.CLASSIC ? ScreenView.Classic : ScreenView.Advanced;
+            GameLogic.Instance.CurrentScreenView = GameLogic.Instance.CurrentGameMode == GameMode.CLASSIC ? ScreenView.Scr_GamePlay_Classic : ScreenView.Scr_GamePlay_Advanced;
         }
 
     }

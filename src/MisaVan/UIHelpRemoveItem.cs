@@ -138,7 +138,7 @@ namespace MisaVan
         {
             PanelDestroyItems.SetActive(false);
             Singleton<EventBroadcast>.Instance.SetBlockInitCanClick(true);
-            GameLogic.Instance.CurrentScreenView = GameLogic.Instance.CurrentGameMode == GameMode.CLASSIC ? ScreenView.Classic : ScreenView.Advanced;
+            GameLogic.Instance.CurrentScreenView = GameLogic.Instance.CurrentGameMode == GameMode.CLASSIC ? ScreenView.Scr_GamePlay_Classic : ScreenView.Scr_GamePlay_Advanced;
         }
     }
 }

@@ -214,6 +214,11 @@ namespace MisaVan
         {
             UIGameOver.UpdateGameOver();
             UIGamePlay.UpdateGamePlay();
+            // The Android back key reaches the game as Escape.
+            if (Input.GetKeyDown(KeyCode.Escape))
+            {
+                HandleBtnBackAndroid_Click();
+            }
         }
 
         /// <summary>
