@@ -112,11 +112,6 @@ namespace UnityEngine
         {
             get { return "Android OS 9 / API-28"; }
         }
-
-        public static string deviceModel
-        {
-            get { return "Player stand-in"; }
-        }
     }
 
     public class Time
