@@ -45,13 +45,36 @@ namespace GoogleMobileAds.Api
         public double Amount { get; set; }
     }
 
-    /// <summary>
-    /// The mediation adapter every stand-in ad reports as having served it.
-    /// </summary>
     internal static class Ads
     {
+        /// <summary>
+        /// The mediation adapter every stand-in ad reports as having served it.
+        /// </summary>
         internal const string Adapter = "GADMAdapterGoogleAdMobAds";
-        internal const string NoNetwork = "Network Error";
+
+        /// <summary>
+        /// A load is answered next frame: loaded when the device was online at the call, failed
+        /// when it was not; an ad dropped in between hears nothing.
+        /// </summary>
+        internal static void Load(Func<bool> dropped, Action loaded, Action<AdFailedToLoadEventArgs> failed)
+        {
+            bool online = Engine.Online;
+            Engine.Post(() =>
+            {
+                if (dropped())
+                {
+                    return;
+                }
+                if (online)
+                {
+                    loaded();
+                }
+                else
+                {
+                    failed(new AdFailedToLoadEventArgs { Message = "Network Error" });
+                }
+            });
+        }
     }
 
     /// <summary>
@@ -76,22 +99,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            bool online = Engine.Online;
-            Engine.Post(() =>
-            {
-                if (destroyed)
-                {
-                    return;
-                }
-                if (online)
-                {
-                    OnAdLoaded?.Invoke(this, EventArgs.Empty);
-                }
-                else
-                {
-                    OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = Ads.NoNetwork });
-                }
-            });
+            Ads.Load(() => destroyed, () => OnAdLoaded?.Invoke(this, EventArgs.Empty), e => OnAdFailedToLoad?.Invoke(this, e));
         }
 
         public void Show()
@@ -149,23 +157,11 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            bool online = Engine.Online;
-            Engine.Post(() =>
+            Ads.Load(() => destroyed, () =>
             {
-                if (destroyed)
-                {
-                    return;
-                }
-                if (online)
-                {
-                    loaded = true;
-                    OnAdLoaded?.Invoke(this, EventArgs.Empty);
-                }
-                else
-                {
-                    OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = Ads.NoNetwork });
-                }
-            });
+                loaded = true;
+                OnAdLoaded?.Invoke(this, EventArgs.Empty);
+            }, e => OnAdFailedToLoad?.Invoke(this, e));
         }
 
         public bool IsLoaded()
@@ -238,19 +234,11 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
-            bool online = Engine.Online;
-            Engine.Post(() =>
+            Ads.Load(() => false, () =>
             {
-                if (online)
-                {
-                    loaded = true;
-                    OnAdLoaded?.Invoke(this, EventArgs.Empty);
-                }
-                else
-                {
-                    OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = Ads.NoNetwork });
-                }
-            });
+                loaded = true;
+                OnAdLoaded?.Invoke(this, EventArgs.Empty);
+            }, e => OnAdFailedToLoad?.Invoke(this, e));
         }
 
         public bool IsLoaded()
