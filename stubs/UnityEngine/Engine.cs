@@ -91,16 +91,7 @@ namespace UnityEngine
         public static void Reset(string dataPath, int seed)
         {
             mainThread = Thread.CurrentThread;
-            Invoke(() =>
-            {
-                foreach (GameObject go in objects.ToList())
-                {
-                    if (!go.destroyed && go.transform.parent == null)
-                    {
-                        DestroyNow(go);
-                    }
-                }
-            });
+            Invoke(() => DestroyRoots(false));
             objects.Clear();
             pendingStart.Clear();
             updaters.Clear();
@@ -146,16 +137,7 @@ namespace UnityEngine
         public static void Shutdown()
         {
             NoticeShown = null;
-            Invoke(() =>
-            {
-                foreach (GameObject go in objects.ToList())
-                {
-                    if (!go.destroyed && go.transform.parent == null)
-                    {
-                        DestroyNow(go);
-                    }
-                }
-            });
+            Invoke(() => DestroyRoots(false));
             PlayerPrefs.Flush();
             Debug.Close();
         }
@@ -679,13 +661,7 @@ namespace UnityEngine
         {
             Invoke(() =>
             {
-                foreach (GameObject go in objects.ToList())
-                {
-                    if (!go.destroyed && go.transform.parent == null && !go.keptOnLoad)
-                    {
-                        DestroyNow(go);
-                    }
-                }
+                DestroyRoots(true);
                 List<Component> built = new List<Component>();
                 deferred = built;
                 try
@@ -698,6 +674,21 @@ namespace UnityEngine
                 }
                 WakeUp(built);
             });
+        }
+
+        /// <summary>
+        /// Destroys every object with no parent, and all below it; keepKept spares those kept by
+        /// DontDestroyOnLoad.
+        /// </summary>
+        private static void DestroyRoots(bool keepKept)
+        {
+            foreach (GameObject go in objects.ToList())
+            {
+                if (!go.destroyed && go.transform.parent == null && !(keepKept && go.keptOnLoad))
+                {
+                    DestroyNow(go);
+                }
+            }
         }
 
         private static void WakeUp(List<Component> built)
