@@ -35,8 +35,8 @@ namespace Tests
         }
 
         /// <summary>
-        /// A data folder of a player who has seen the story video and done both tutorials, with
-        /// these prefs too.
+        /// A data folder of a player who started the game today, has seen the story video and
+        /// done both tutorials, with these prefs too.
         /// </summary>
         public static string ReturningData(params (string, int)[] prefs)
         {
@@ -46,6 +46,7 @@ namespace Tests
             {
                 all[key] = new JsonObject { ["int"] = value };
             }
+            all["FirstDatePlay"] = new JsonObject { ["string"] = DateTime.Now.ToString() };
             File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), all.ToJsonString());
             return dir;
         }
