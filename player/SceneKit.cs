@@ -16,7 +16,7 @@ namespace Player
         /// <summary>
         /// Gem art, indexed by ItemType (the Magic Star first); the names are what show prints.
         /// </summary>
-        public static readonly string[] GemNames = { "Star", "Green", "Blue", "Red", "Yellow", "Violet", "White" };
+        private static readonly string[] GemNames = { "Star", "Green", "Blue", "Red", "Yellow", "Violet", "White" };
 
         /// <summary>
         /// A child of a UI object is a UI object too (it gets a RectTransform).
@@ -53,11 +53,6 @@ namespace Player
                 go.AddComponent<Image>();
             }
             return go.AddComponent(type);
-        }
-
-        public static Button Btn(string name, Transform parent, bool active = true)
-        {
-            return Add<Button>(name, parent, active);
         }
 
         public static Text Txt(string name, Transform parent, string text = "")

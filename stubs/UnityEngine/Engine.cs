@@ -804,7 +804,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    bool serialized = (f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField), true);
+                    bool serialized = (f.IsPublic && !f.IsDefined(typeof(NonSerializedAttribute), false)) || f.IsDefined(typeof(SerializeField), true);
                     if (!serialized || f.IsInitOnly)
                     {
                         continue;
@@ -854,7 +854,7 @@ namespace UnityEngine
                 }
                 return copy;
             }
-            if (type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type))
+            if (value.GetType().IsDefined(typeof(SerializableAttribute), false) && !(value is Delegate))
             {
                 object copy = Activator.CreateInstance(value.GetType(), true);
                 CopyFields(value, copy, value.GetType(), map);
