@@ -133,9 +133,14 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// The game threw nothing on the way (the engine logs what it throws, as Unity does).
+        /// </summary>
         public void Dispose()
         {
+            string[] errors = Engine.Errors.ToArray();
             Game.Dispose();
+            Xunit.Assert.Empty(errors);
         }
     }
 }
