@@ -62,10 +62,7 @@ namespace Tests
                 Assert.Contains("TxtWarningCantBack \"You can't back on this screen\"", play.Screen());
                 play.Do("click BtnXRateForUs", "wait 2");
 
-                play.FillBoard((0, 0), (0, 1));
-                Set(play.Slot(1), ItemType.ITEM5);
-                Set(play.Slot(2), ItemType.ITEM6);
-                play.Do("drag 1 0 0", "drag 2 0 1", "wait 6", "back");
+                play.FillUp().Do("wait 6", "back");
                 Assert.Contains("PanelCantBack", play.Screen());
                 play.Do("click BtnPanelCancelOMC", "click BtnReturnHomeOMC", "wait 1", "back");
                 Assert.DoesNotContain("PanelNotification", play.Screen());

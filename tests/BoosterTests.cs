@@ -216,10 +216,7 @@ namespace Tests
             using (Play play = Classic(("UnlockChangeDirection", 1), ("UnlockRainbow", 1)))
             {
                 Engine.Invoke(() => play.Logic.TimeHelpRainbow = 1);
-                play.FillBoard((0, 0), (0, 1));
-                Set(play.Slot(1), ItemType.ITEM5);
-                Set(play.Slot(2), ItemType.ITEM6);
-                play.Do("drag 1 0 0", "drag 2 0 1", "wait 6", "click BtnPanelCancelOMC", "click BtnReturnHomeOMC", "wait 8");
+                play.FillUp().Do("wait 6", "click BtnPanelCancelOMC", "click BtnReturnHomeOMC", "wait 8");
 
                 Assert.Equal(400, play.Logic.Score);
                 Assert.Equal(0, play.Logic.TimeHelpChangeDirection);

@@ -124,10 +124,7 @@ namespace Tests
                 Assert.DoesNotContain("PanelRateForUs", play.Screen());
 
                 play.Do("click BtnPlayClassic", "wait 2");
-                play.FillBoard((0, 0), (0, 1));
-                Play.Set(play.Slot(1), MisaVan.ItemType.ITEM5);
-                Play.Set(play.Slot(2), MisaVan.ItemType.ITEM6);
-                play.Do("drag 1 0 0", "drag 2 0 1", "wait 6", "click BtnFeedbackGameOver");
+                play.FillUp().Do("wait 6", "click BtnFeedbackGameOver");
                 Assert.Contains("PanelInputFeedBack\n      TxtMail [input]", play.Screen());
             }
         }

@@ -11,28 +11,6 @@ namespace Tests
     /// </summary>
     public class GameOverTests
     {
-        /// <summary>
-        /// Fills the board but for the cells the two (or three) pieces then take, so the round
-        /// ends with a full board.
-        /// </summary>
-        private static void FillUp(Play play)
-        {
-            bool adventure = play.Logic.CurrentGameMode == GameMode.ADVENTURE;
-            play.FillBoard((0, 0), (0, 1), (0, 2));
-            Set(play.Slot(1), ItemType.ITEM5);
-            Set(play.Slot(2), ItemType.ITEM6);
-            play.Do("drag 1 0 0", "drag 2 0 1");
-            if (adventure)
-            {
-                Set(play.Slot(3), ItemType.ITEM5);
-                play.Do("drag 3 0 2");
-            }
-            else
-            {
-                Set(play.Cell(0, 2), ItemType.ITEM2);
-            }
-        }
-
         [Fact]
         public void AFullBoardEndsTheRoundWithNoMoves()
         {
@@ -40,7 +18,7 @@ namespace Tests
             {
                 play.Do("click BtnPlayClassic", "wait 2");
                 Engine.Invoke(() => play.Logic.Score = 120);
-                FillUp(play);
+                play.FillUp();
                 play.Do("wait 3");
                 string noMoves = play.Screen();
                 Assert.Contains("highlighted: the whole board", noMoves);
@@ -63,7 +41,7 @@ namespace Tests
             {
                 play.Do("click BtnPlayAdventure", "wait 2");
                 Engine.Invoke(() => play.Logic.Score = 70);
-                FillUp(play);
+                play.FillUp();
                 play.Do("wait 6", "click BtnOneMoreChance", "wait 5");
                 string screen = play.Screen();
 
@@ -83,7 +61,7 @@ namespace Tests
             {
                 play.Do("click BtnPlayClassic", "wait 2");
                 Engine.Invoke(() => play.Logic.Score = 1300);
-                FillUp(play);
+                play.FillUp();
                 play.Do("wait 6");
                 Assert.DoesNotContain("BtnReturnHomeOMC", play.Screen());
                 play.Do("wait 4");
@@ -109,7 +87,7 @@ namespace Tests
             {
                 play.Do("click BtnPlayAdventure", "wait 2");
                 Engine.Invoke(() => play.Logic.Score = 50);
-                FillUp(play);
+                play.FillUp();
                 play.Do("wait 6", "click BtnPanelCancelOMC", "click BtnReturnHomeOMC", "wait 3");
                 Assert.Contains("TxtStatusGameOver \"Great job!\"", play.Screen());
                 play.Do("click BtnShareFacebook", "wait 0.1");
@@ -122,7 +100,7 @@ namespace Tests
                 Assert.Contains("  0  .. .. .. .. .. ..", again);
                 Assert.Equal(0, play.Logic.Score);
 
-                FillUp(play);
+                play.FillUp();
                 play.Do("wait 6", "click BtnPanelCancelOMC", "click BtnReturnHomeOMC", "wait 3", "click BtnHome", "wait 2");
                 string home = play.Screen();
                 Assert.Contains("BtnPlayClassic [button]", home);

@@ -13,10 +13,7 @@ namespace Tests
     {
         private static void ToFinalScreen(Play play)
         {
-            play.FillBoard((0, 0), (0, 1));
-            Set(play.Slot(1), ItemType.ITEM5);
-            Set(play.Slot(2), ItemType.ITEM6);
-            play.Do("drag 1 0 0", "drag 2 0 1", "wait 6", "click BtnPanelCancelOMC", "click BtnReturnHomeOMC", "wait 0.5");
+            play.FillUp().Do("wait 6", "click BtnPanelCancelOMC", "click BtnReturnHomeOMC", "wait 0.5");
         }
 
         [Fact]
@@ -50,11 +47,7 @@ namespace Tests
             using (Play play = Play.Returning(("TotalScoreUnloclAdvancedMode", 100)))
             {
                 play.Do("click BtnPlayAdventure", "wait 2");
-                play.FillBoard((0, 0), (0, 1), (0, 2));
-                Set(play.Slot(1), ItemType.ITEM5);
-                Set(play.Slot(2), ItemType.ITEM6);
-                Set(play.Slot(3), ItemType.ITEM5);
-                play.Do("drag 1 0 0", "drag 2 0 1", "drag 3 0 2", "wait 6", "click BtnPanelCancelOMC", "click BtnReturnHomeOMC", "wait 1", "click BtnDontAllow");
+                play.FillUp().Do("wait 6", "click BtnPanelCancelOMC", "click BtnReturnHomeOMC", "wait 1", "click BtnDontAllow");
 
                 Assert.DoesNotContain("PanelNotification", play.Screen());
                 Assert.Equal(1, PlayerPrefs.GetInt("FirstTimeNotification"));

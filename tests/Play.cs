@@ -122,6 +122,29 @@ namespace Tests
         }
 
         /// <summary>
+        /// Fills the board but for the cells the pieces then take, so that the round ends on a
+        /// full board with no line.
+        /// </summary>
+        public Play FillUp()
+        {
+            bool adventure = Logic.CurrentGameMode == GameMode.ADVENTURE;
+            FillBoard((0, 0), (0, 1), (0, 2));
+            Set(Slot(1), ItemType.ITEM5);
+            Set(Slot(2), ItemType.ITEM6);
+            Do("drag 1 0 0", "drag 2 0 1");
+            if (adventure)
+            {
+                Set(Slot(3), ItemType.ITEM5);
+                Do("drag 3 0 2");
+            }
+            else
+            {
+                Set(Cell(0, 2), ItemType.ITEM2);
+            }
+            return this;
+        }
+
+        /// <summary>
         /// Player.log as written so far.
         /// </summary>
         public string Log()

@@ -114,10 +114,7 @@ namespace Tests
                 data = play.Data;
                 play.Do("click BtnSetting", "click BtnSettingMusic", "click PanelSetting/BtnX", "click BtnPlayClassic", "wait 2");
                 Engine.Invoke(() => play.Logic.Score = 260);
-                play.FillBoard((0, 0), (0, 1));
-                Set(play.Slot(1), ItemType.ITEM5);
-                Set(play.Slot(2), ItemType.ITEM6);
-                play.Do("drag 1 0 0", "drag 2 0 1", "wait 6", "click BtnPanelCancelOMC", "click BtnReturnHomeOMC", "wait 6", "quit");
+                play.FillUp().Do("wait 6", "click BtnPanelCancelOMC", "click BtnReturnHomeOMC", "wait 6", "quit");
             }
             using (Play play = new Play(data))
             {

@@ -123,10 +123,7 @@ namespace Tests
             {
                 play.Do("click BtnPlayClassic", "wait 2");
                 Engine.Invoke(() => play.Logic.Score = 40);
-                play.FillBoard((0, 0), (0, 1));
-                Set(play.Slot(1), ItemType.ITEM5);
-                Set(play.Slot(2), ItemType.ITEM6);
-                play.Do("drag 1 0 0", "drag 2 0 1", "wait 6");
+                play.FillUp().Do("wait 6");
                 Assert.Contains("PanelGameOver", play.Screen());
                 play.Do("click BtnPanelCancelOMC", "click BtnReturnHomeOMC", "wait 2", "click BtnHome", "wait 2");
 
