@@ -186,7 +186,7 @@ namespace Tests
                 Assert.Contains("BtnBuyMoreAds [button]", first);
                 Assert.Contains("BtnBuyMoreIAP (inactive)", first);
                 play.Do("click Volcano/BtnBuyMoreAds", "wait 4");
-                Assert.Contains("rewarded video open", play.Output.ToString());
+                Assert.Contains("rewarded video open", Engine.Notices);
                 Assert.Equal(3, play.Logic.TimeHelpSwitchItems);
                 Assert.Equal(StepBuyMoreBooster.WATCH_VIDEO, play.Logic.StepBuyMoreBooster2);
 
