@@ -293,6 +293,7 @@ namespace UnityEngine
 
         private string state;
         private AnimationClip clip;
+        private List<AnimationEvent> clipEvents;
         private float clipTime;
         private int nextEvent;
         private int version;
@@ -356,6 +357,7 @@ namespace UnityEngine
         {
             state = name;
             clip = controller.states[name];
+            clipEvents = clip.events.OrderBy(e => e.time).ToList();
             clipTime = normalizedTime * clip.length;
             nextEvent = clip.events.Count(e => e.time < clipTime);
             version++;
@@ -377,10 +379,9 @@ namespace UnityEngine
             }
             int playing = version;
             clipTime += deltaTime;
-            List<AnimationEvent> events = clip.events.OrderBy(e => e.time).ToList();
-            while (nextEvent < events.Count && events[nextEvent].time <= clipTime)
+            while (nextEvent < clipEvents.Count && clipEvents[nextEvent].time <= clipTime)
             {
-                Fire(events[nextEvent++]);
+                Fire(clipEvents[nextEvent++]);
                 if (version != playing || !enabledNow)
                 {
                     return;

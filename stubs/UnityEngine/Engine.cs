@@ -27,7 +27,7 @@ namespace UnityEngine
         private static readonly List<Component> pendingStart = new List<Component>();
         private static readonly List<MonoBehaviour> updaters = new List<MonoBehaviour>();
         private static readonly List<IEngineUpdate> engineUpdaters = new List<IEngineUpdate>();
-        internal static readonly List<Collider2D> colliders = new List<Collider2D>();
+        private static readonly List<Collider2D> colliders = new List<Collider2D>();
         private static readonly List<Object> destroyQueue = new List<Object>();
         private static readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
         private static readonly List<KeyValuePair<double, Action>> timers = new List<KeyValuePair<double, Action>>();
@@ -969,7 +969,7 @@ namespace UnityEngine
             }
         }
 
-        public static Collider2D ColliderAt(Vector3 screen)
+        private static Collider2D ColliderAt(Vector3 screen)
         {
             Camera cam = Camera.main;
             if (cam == null)
