@@ -87,6 +87,26 @@ namespace Tests
         }
 
         [Fact]
+        public void AChosenWindIsSavedAndComesBack()
+        {
+            string data;
+            using (Play play = Play.Returning(("UnlockChangeDirection", 1)))
+            {
+                data = play.Data;
+                play.Do("click BtnPlayClassic", "wait 2");
+                Assert.Contains("flag right", play.Screen());
+                play.Do("click BtnChangeDirection", "click BtnLeft", "wait 1.5", "pause");
+            }
+            using (Play play = new Play(data))
+            {
+                play.Do("wait 2", "click BtnPlayClassic", "wait 2");
+                Assert.Contains("flag left", play.Screen());
+                play.Do("click BtnPauseGame", "click BtnReturnHome", "wait 2", "click BtnPlayClassic", "wait 2");
+                Assert.Contains("flag left", play.Screen());
+            }
+        }
+
+        [Fact]
         public void ASavedFullBoardStartsAFreshGame()
         {
             string data;

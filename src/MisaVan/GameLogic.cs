@@ -237,6 +237,7 @@ namespace MisaVan
             Score = infoSaveGame.Score;
             IndexUndo = infoSaveGame.UndoPosition;
             CurrentDirection = infoSaveGame.CurrentDirection;
+            DirectionSave = (int)CurrentDirection;
             TimeUndo = infoSaveGame.TimeUndo;
             CountPutBlock = infoSaveGame.CountPutBlock;
             IsBoughtUndo = infoSaveGame.IsBoughtUndo > 0 ? true : false;
@@ -1261,6 +1262,7 @@ namespace MisaVan
         {
             TimeHelpChangeDirection--;
             CurrentDirection = direction;
+            DirectionSave = (int)direction;
             Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.SfxBooster1_ChangeDirection);
 
             if (Instance.IsTutorial) return;
@@ -1945,6 +1947,7 @@ namespace MisaVan
             Score = infoSaveGame.Score;
             IndexUndo = infoSaveGame.UndoPosition;
             CurrentDirection = infoSaveGame.CurrentDirection;
+            DirectionSave = (int)CurrentDirection;
             TimeUndo = infoSaveGame.TimeUndo;
             CountPutBlock = infoSaveGame.CountPutBlock;
             IsBoughtUndo = infoSaveGame.IsBoughtUndo > 0 ? true : false;
