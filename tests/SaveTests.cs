@@ -107,6 +107,22 @@ namespace Tests
         }
 
         [Fact]
+        public void PlacedAdventureSlotsStayHiddenAfterARestart()
+        {
+            string data;
+            using (Play play = Play.Returning(("TotalScoreUnloclAdvancedMode", 100)))
+            {
+                data = play.Data;
+                play.Do("click BtnPlayAdventure", "wait 2", "drag 1 0 0", "drag 2 5 5", "pause");
+            }
+            using (Play play = new Play(data))
+            {
+                play.Do("wait 2", "click BtnPlayAdventure", "wait 2");
+                Assert.Contains("slots:  1: --  2: --  3: ", play.Screen());
+            }
+        }
+
+        [Fact]
         public void ASavedFullBoardStartsAFreshGame()
         {
             string data;

@@ -1977,25 +1977,25 @@ namespace MisaVan
             // at index 3.
             Block1.Items[0].Type = listDataBlock[0].Item1Type;
             Block1.Items[1].Type = listDataBlock[0].Item2Type;
+            Block1.gameObject.SetActive(listDataBlock[0].Item1Type != ItemType.NONE);
             if (listDataBlock[0].Item1Type != ItemType.NONE)
             {
-                Block1.gameObject.SetActive(true);
                 Block1.GetComponent<InitSlot>().PlayAnimationInitBlock();
             }
 
             Block2.Items[0].Type = listDataBlock[1].Item1Type;
             Block2.Items[1].Type = listDataBlock[1].Item2Type;
+            Block2.gameObject.SetActive(listDataBlock[1].Item1Type != ItemType.NONE);
             if (listDataBlock[1].Item1Type != ItemType.NONE)
             {
-                Block2.gameObject.SetActive(true);
                 Block2.GetComponent<InitSlot>().PlayAnimationInitBlock();
             }
 
             Block3.Items[0].Type = listDataBlock[2].Item1Type;
             Block3.Items[1].Type = listDataBlock[2].Item2Type;
+            Block3.gameObject.SetActive(listDataBlock[2].Item1Type != ItemType.NONE);
             if (listDataBlock[2].Item1Type != ItemType.NONE)
             {
-                Block3.gameObject.SetActive(true);
                 Block3.GetComponent<InitSlot>().PlayAnimationInitBlock();
             }
 
