@@ -44,6 +44,21 @@ namespace Tests
         }
 
         [Fact]
+        public void RatingPopupComesBackAWeekLater()
+        {
+            using (Play play = Play.Returning(("TimePlayRating", 5), ("HighestScoreClassic", 500)))
+            {
+                PlayerPrefs.SetString("DateStartCountRating", System.DateTime.UtcNow.AddDays(-6).ToString());
+                play.Do("click BtnPlayClassic", "wait 2");
+                Assert.DoesNotContain("PanelRateForUs", play.Screen());
+
+                PlayerPrefs.SetString("DateStartCountRating", System.DateTime.UtcNow.AddMonths(-1).ToString());
+                play.Do("click BtnPauseGame", "click BtnResetGame", "click BtnConfirmResetGame", "wait 2");
+                Assert.Contains("PanelRateForUs", play.Screen());
+            }
+        }
+
+        [Fact]
         public void FourOrFiveStarsOpenTheStorePage()
         {
             using (Play play = Play.Returning(("TimePlayRating", 3), ("HighestScoreClassic", 500)))

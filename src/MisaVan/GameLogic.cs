@@ -2699,9 +2699,9 @@ namespace MisaVan
                     }
                     else if (timePlay > 4)
                     {
-                        int dateStartCountRate = System.DateTime.Parse(PlayerPrefs.GetString("DateStartCountRating")).Day;
-                        int dateCurrent = System.DateTime.Now.Day;
-                        if ((dateCurrent - dateStartCountRate) >= 7)
+                        System.DateTime dateStartCountRate = System.DateTime.Parse(PlayerPrefs.GetString("DateStartCountRating"));
+                        System.DateTime dateCurrent = System.DateTime.UtcNow;
+                        if ((dateCurrent - dateStartCountRate).TotalDays >= 7)
                         {
                             Singleton<EventBroadcast>.Instance.ShowRateForUsPopup();
                             PlayerPrefs.SetString("DateStartCountRating", System.DateTime.UtcNow.ToString());
