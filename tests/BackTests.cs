@@ -75,6 +75,22 @@ namespace Tests
         }
 
         [Fact]
+        public void BackAsksToQuitOnceTheRatingPopupIsClosed()
+        {
+            using (Play play = Play.Returning(("TimePlayRating", 3), ("HighestScoreClassic", 500)))
+            {
+                play.Do("click BtnPlayClassic", "wait 2", "click BtnPauseGame", "click BtnResetGame", "click BtnConfirmResetGame", "wait 2");
+                play.Do("click BtnXRateForUs", "back");
+                Assert.Contains("PanelQuitGame", play.Screen());
+
+                PlayerPrefs.SetString("DateStartCountRating", System.DateTime.UtcNow.AddDays(-7).ToString());
+                play.Do("click BtnCancelQuitGame", "click BtnPauseGame", "click BtnResetGame", "click BtnConfirmResetGame", "wait 2");
+                play.Do("click BtnStar5", "wait 1.7", "back");
+                Assert.Contains("PanelQuitGame", play.Screen());
+            }
+        }
+
+        [Fact]
         public void BackAsksBeforeQuittingAndOkSavesTheGame()
         {
             using (Play play = Play.Returning())

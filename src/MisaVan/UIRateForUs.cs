@@ -214,6 +214,7 @@ namespace MisaVan
             // Stored so the game can tell the player has already been sent to the store to rate.
             PlayerPrefs.SetInt("IsRating", 1);
             Singleton<EventBroadcast>.Instance.SetBlockInitCanClick(true);
+            GameLogic.Instance.CurrentScreenView = GameLogic.Instance.CurrentGameMode == GameMode.CLASSIC ? ScreenView.Scr_GamePlay_Classic : ScreenView.Scr_GamePlay_Advanced;
             Application.OpenURL("market://details?id=com.example.windpi");
 		}
 
@@ -228,6 +229,11 @@ namespace MisaVan
             PanelInputFeedBack.SetActive(true);
             PanelThanksForFB.SetActive(false);
             Singleton<EventBroadcast>.Instance.SetBlockInitCanClick(true);
+            // The feedback form opened from home or game over closes here too and keeps that screen.
+            if (GameLogic.Instance.CurrentScreenView == ScreenView.Scr_Rating)
+            {
+                GameLogic.Instance.CurrentScreenView = GameLogic.Instance.CurrentGameMode == GameMode.CLASSIC ? ScreenView.Scr_GamePlay_Classic : ScreenView.Scr_GamePlay_Advanced;
+            }
             TrackingManager.TrackingTapButton(TapButtonName.btn_close_rating);
         }
 
