@@ -89,6 +89,8 @@ namespace Tests
                 Assert.Contains("TxtGuide2", second);
                 Assert.DoesNotContain("TxtGuide1", second);
                 Assert.Contains("Dot2 <DotChosen>", second);
+                play.Do("swipe TranformGuide 0", "wait 0.5");
+                Assert.Contains("Dot2 <DotChosen>", play.Screen());
                 play.Do("swipe TranformGuide 500", "wait 0.5");
                 Assert.Contains("Dot1 <DotChosen>", play.Screen());
                 Assert.Contains("Get 60 more score", play.Screen("TxtGuide10"));

@@ -147,7 +147,7 @@ namespace MisaVan
                     currentIndex++;
                 }
             }
-            else if (xGuide < TranformGuide.localPosition.x + offset)
+            else if (xGuide < TranformGuide.localPosition.x - offset)
             {
                 if (currentIndex > 0)
                 {
