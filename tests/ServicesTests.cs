@@ -70,6 +70,18 @@ namespace Tests
         }
 
         [Fact]
+        public void ABannerThatFailedOfflineShowsOnceOnline()
+        {
+            using (Play play = new Play(Play.ReturningData()))
+            {
+                play.Do("offline", "wait 2");
+                Assert.DoesNotContain("banner shown", Engine.Notices);
+                play.Do("online", "wait 30");
+                Assert.Contains("banner shown", Engine.Notices);
+            }
+        }
+
+        [Fact]
         public void AnalyticsFollowTheGameToEverySdk()
         {
             using (Play play = new Play())

@@ -283,7 +283,7 @@ namespace MisaVan
         }
 
         /// <summary>
-        /// Banner load failures are only tracked. Nothing here schedules a new banner request.
+        /// Banner load failures are tracked, and a new banner is requested 30 s later.
         /// </summary>
         private void HandleBannerFailedToLoad(object sender, GoogleMobileAds.Api.AdFailedToLoadEventArgs e)
         {
@@ -291,6 +291,7 @@ namespace MisaVan
             Debug.Log("Load LoadBannerFailedToLoad: " + e.Message);
 
             TrackingManager.TrackEvent(EventTrackingType.LOAD_BANNER_FAILED);
+            StartCoroutine(WaitToRequestBanner());
         }
 
         private IEnumerator WaitToRequestBanner()

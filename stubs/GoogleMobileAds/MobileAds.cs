@@ -78,10 +78,13 @@ namespace GoogleMobileAds.Api
     }
 
     /// <summary>
-    /// Loads when the device is online. Shown and hidden by the game; the device shows the change.
+    /// Loads when the device is online. Shown and hidden by the game, but on the device only once
+    /// loaded; the device shows the change.
     /// </summary>
     public class BannerView
     {
+        private bool wanted;
+        private bool loaded;
         private bool shown;
         private bool destroyed;
 
@@ -99,12 +102,23 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            Ads.Load(() => destroyed, () => OnAdLoaded?.Invoke(this, EventArgs.Empty), e => OnAdFailedToLoad?.Invoke(this, e));
+            Ads.Load(() => destroyed, () =>
+            {
+                loaded = true;
+                OnAdLoaded?.Invoke(this, EventArgs.Empty);
+                Display();
+            }, e => OnAdFailedToLoad?.Invoke(this, e));
         }
 
         public void Show()
         {
-            if (!shown && !destroyed)
+            wanted = true;
+            Display();
+        }
+
+        private void Display()
+        {
+            if (wanted && loaded && !shown && !destroyed)
             {
                 shown = true;
                 Engine.Notice("banner shown");
@@ -113,6 +127,7 @@ namespace GoogleMobileAds.Api
 
         public void Hide()
         {
+            wanted = false;
             if (shown)
             {
                 shown = false;
