@@ -280,6 +280,7 @@ namespace UnityEngine.Video
         public void Stop()
         {
             left = 0;
+            prepared = false;
         }
 
         void IEngineUpdate.EngineUpdate(float deltaTime)
