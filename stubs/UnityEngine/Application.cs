@@ -105,7 +105,7 @@ namespace UnityEngine
     {
         public static string deviceUniqueIdentifier
         {
-            get { return "device-" + Math.Abs(Engine.DataPath.GetHashCode()).ToString("x"); }
+            get { return "device-" + ((uint)Animator.StringToHash(Path.GetFullPath(Engine.DataPath))).ToString("x"); }
         }
 
         public static string operatingSystem
