@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
+using Firebase.Extensions;
 using Firebase.RemoteConfig;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -207,7 +208,7 @@ namespace MisaVan {
 
         public void FetchAndActive () {
             // TimeSpan.Zero asks for a fresh fetch each launch rather than using cached values.
-            FirebaseRemoteConfig.FetchAsync (TimeSpan.Zero).ContinueWith (
+            FirebaseRemoteConfig.FetchAsync (TimeSpan.Zero).ContinueWithOnMainThread (
                 (Task taskResult) => {
                     if (!taskResult.IsFaulted && !taskResult.IsCanceled) {
                         // The fetch is activated before the status is read, activated again on

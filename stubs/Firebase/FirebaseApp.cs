@@ -1,13 +1,32 @@
-// Stand-in for the Firebase core (namespace Firebase): the game only names the namespace, so it holds one empty type.
+// Stand-in for the Firebase core (namespace Firebase): an empty type for `using Firebase;`, and the task extension that
+// hands a continuation to the main thread.
+using System;
+using System.Threading.Tasks;
+using UnityEngine;
+
 namespace Firebase
 {
     /// <summary>
-    /// Nothing of the Firebase core is used; this type only lets `using Firebase;` compile.
+    /// Only lets `using Firebase;` compile.
     /// </summary>
     public sealed class FirebaseApp
     {
         private FirebaseApp()
         {
+        }
+    }
+}
+
+namespace Firebase.Extensions
+{
+    public static class TaskExtension
+    {
+        /// <summary>
+        /// The continuation runs on the engine's main thread, at the frame after the task ends.
+        /// </summary>
+        public static Task ContinueWithOnMainThread(this Task task, Action<Task> continuation)
+        {
+            return task.ContinueWith(continuation, Engine.MainThread);
         }
     }
 }

@@ -35,6 +35,14 @@ namespace UnityEngine
         private static readonly Dictionary<(Type, string, int), MethodInfo> messages = new Dictionary<(Type, string, int), MethodInfo>();
         private static readonly MainThreadScheduler scheduler = new MainThreadScheduler();
 
+        /// <summary>
+        /// Runs a task on the main thread at the start of the next frame.
+        /// </summary>
+        internal static TaskScheduler MainThread
+        {
+            get { return scheduler; }
+        }
+
         private static List<Component> deferred;
         private static AsyncOperation sceneLoad;
         private static string sceneLoadName;
