@@ -3,13 +3,14 @@ using System.IO;
 using Cloud;
 using Framework.Analytics;
 using MisaVan;
+using UnityEngine;
 using Xunit;
 using XBlock;
 
 namespace Tests
 {
     /// <summary>
-    /// The game's own framework pieces that every job rests on: the event bus and the analytics calls.
+    /// The game's own framework pieces that every job rests on: the event bus, the object pool and the analytics calls.
     /// </summary>
     public class CoreTests
     {
@@ -56,6 +57,24 @@ namespace Tests
                 Assert.DoesNotContain("[Firebase] event show_banner", log);
                 Assert.Contains("[Firebase] event service_error", log);
                 Assert.DoesNotContain("[AppsFlyer] event service_error", log);
+            }
+        }
+
+        [Fact]
+        public void APoolPassesOverADestroyedCopy()
+        {
+            using (Play play = Play.Returning())
+            {
+                PoolObject pool = null;
+                GameObject made = null;
+                Engine.Invoke(() =>
+                {
+                    pool = new PoolObject(new GameObject("Gem"), 2);
+                    Object.DestroyImmediate(pool.ListObject[1]);
+                    made = pool.CreateObject();
+                });
+
+                Assert.Same(pool.ListObject[2], made);
             }
         }
 

@@ -51,10 +51,10 @@ namespace MisaVan
 
             foreach (GameObject go in listObjects)
             {
-                // A destroyed entry ends the search with null, even if later entries are idle.
+                // A destroyed entry is passed over, so later idle entries are still reused.
                 if (go == null)
                 {
-                    return null;
+                    continue;
                 }
 
                 if (!go.activeSelf)
