@@ -199,7 +199,7 @@ namespace MisaVan
                     }
                     else
                     {
-                        StartTutorial(StepTutorial.FINISH);
+                        StartTutorial(StepTutorial.STEP4);
                     }
                     break;
                 case 2:
@@ -394,7 +394,7 @@ namespace MisaVan
                     GameLogic.Instance.TutorialEnableColliderAllBlock(true);
                     // With indexEachStep 1, the classic first round goes on to sub-stage 2 after
                     // 0.5 seconds and then to STEP4; round 2 goes straight to STEP4; adventure
-                    // mode finishes here.
+                    // mode shows its Step4 panel, whose click unlocks the blocks and finishes.
                     HandleStep3PanelGuidClick();
                     // Round 2 returns before the hint text and the click lock, because
                     // HandleStep3PanelGuidClick has already moved on to STEP4.
