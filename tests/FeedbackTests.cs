@@ -75,6 +75,19 @@ namespace Tests
         }
 
         [Fact]
+        public void ClosingTheRatingPopupDropsTheStarsNextStep()
+        {
+            using (Play play = Play.Returning(("TimePlayRating", 3), ("HighestScoreClassic", 500)))
+            {
+                play.Do("click BtnPlayClassic", "wait 2", "click BtnPauseGame", "click BtnResetGame", "click BtnConfirmResetGame", "wait 2");
+                play.Do("click BtnStar5", "click BtnXRateForUs", "wait 2");
+
+                Assert.DoesNotContain("open market://details?id=com.example.windpi", Engine.Notices);
+                Assert.Equal(0, PlayerPrefs.GetInt("IsRating"));
+            }
+        }
+
+        [Fact]
         public void FeedbackIsCheckedSentAndStored()
         {
             string address = FreeAddress();

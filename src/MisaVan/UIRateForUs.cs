@@ -222,6 +222,9 @@ namespace MisaVan
         {
             Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.SfxTouchButton);
             PanelRateForUs.SetActive(false);
+            // A star's delayed step is dropped, so it neither opens the store nor the feedback form.
+            BtnStar1.transform.DOKill();
+            isClick = false;
             // Every sub-panel is reset to its default state so the next opening starts on the star
             // view.
             PanelRateForUsOnStore.SetActive(true);
