@@ -47,10 +47,8 @@ namespace XBlock
 
         public static bool CheckOnlineTutorialAvailable(string name)
         {
-            // Only this check lowercases the name, while SaveOnlineTutorial and LoadOnlineTutorial
-            // use it as given. For example, "Intro" is checked as tutorial_intro.json but saved as
-            // tutorial_Intro.json.
-            string PATH = PATH_TUTORIAL_DATA_FOLDER + string.Format("tutorial_{0}.json",name.ToLower());
+            // The name is used as given, as SaveOnlineTutorial writes it.
+            string PATH = PATH_TUTORIAL_DATA_FOLDER + string.Format("tutorial_{0}.json",name);
             return File.Exists(PATH);
         }
         
