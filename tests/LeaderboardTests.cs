@@ -60,6 +60,31 @@ namespace Tests
                 Assert.DoesNotContain("PanelLeaderboad", play.Screen());
                 play.Do("click BtnShowLeaderboard", "wait 0.5");
                 Assert.True(Regex.Matches(play.Log(), "loaded \\d+ scores").Count > loads);
+
+                Engine.Invoke(() =>
+                {
+                    play.Logic.HighestScoreClassic = 1700;
+                    MisaVan.Singleton<MisaVan.GameCenterManager>.Instance.ReportAchievement();
+                });
+                play.Do("click TabAchievement", "wait 0.5");
+                Assert.Contains("TxtDescription \"Get high Score 2000\"\n    PercentProcess (filled 85%)", play.Screen("ScrollViewAchievement"));
+            }
+        }
+
+        [Fact]
+        public void ALoadShowsOnlyUnderItsOwnTab()
+        {
+            using (Play play = Ranked())
+            {
+                play.Do("click BtnShowLeaderboard", "click TabLeaderboardClassic");
+                Assert.Contains("  LoadingLeaderboard\n", play.Screen("PanelLeaderboad"));
+                play.Do("wait 0.5");
+                Assert.Contains("TxtName \"Anna\"", play.Screen());
+
+                play.Do("click BtnCloseLeaderboard", "click BtnShowLeaderboard", "click TabAchievement", "wait 0.5");
+                string screen = play.Screen();
+                Assert.Contains("TxtTitle \"ACHIEVEMENTS\"", screen);
+                Assert.DoesNotContain("TxtName \"Anna\"", screen);
             }
         }
 

@@ -638,6 +638,8 @@ namespace MisaVan
                 {
                     Debug.Log("Got " + achievements.Length + " achievement instances" + achievements);
                     string myAchievements = "My achievements:\n";
+                    // Emptied first, so a later opening matches only the progress just loaded.
+                    Achievements.Clear();
                     foreach (IAchievement achievement in achievements)
                     {
                         Achievements.Add(achievement);

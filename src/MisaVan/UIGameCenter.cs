@@ -77,9 +77,9 @@ namespace MisaVan
         {
             BtnCloseLeaderboard.onClick.RemoveListener(HandleCloseLeaderboard);
 
-            TabLeaderboardClassic.onClick.RemoveListener(() => { LoadData(TabsGameCenter.LEADERBOARD_CLASSIC); });
-            TabLeaderboardAdvanced.onClick.RemoveListener(() => { LoadData(TabsGameCenter.LEADERBOARD_ADVANCED); });
-            TabAchievement.onClick.RemoveListener(() => { LoadData(TabsGameCenter.ACHIEVEMENTS); });
+            TabLeaderboardClassic.onClick.RemoveAllListeners();
+            TabLeaderboardAdvanced.onClick.RemoveAllListeners();
+            TabAchievement.onClick.RemoveAllListeners();
 
             EventDispatcher.RemoveListener<TabsGameCenter>(EventID.ShowDataGameCenter, ShowDataGameCenter);
         }
@@ -233,7 +233,8 @@ namespace MisaVan
         }
 
         /// <summary>
-        /// For an already requested tab, the data is shown at once. Otherwise a load is requested
+        /// For an already requested tab, the data is shown at once, unless that tab's load is still
+        /// under way. Otherwise a load is requested
         /// and the data appears later through the ShowDataGameCenter event. The tab highlight
         /// changes right away in both cases.
         /// </summary>
@@ -242,6 +243,14 @@ namespace MisaVan
             try 
             {
                 Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.SfxTouchButton);
+                // The tab still loading is left to its load; its data is not there to show yet.
+                if (tabName == currentTab && LoadingLeaderboard.activeInHierarchy)
+                {
+                    return;
+                }
+                // The chosen tab is recorded first, so a load that ends late for another tab is not
+                // shown under this one.
+                currentTab = tabName;
                 switch (tabName)
                 {
                     case TabsGameCenter.LEADERBOARD_CLASSIC:
@@ -315,6 +324,11 @@ namespace MisaVan
         /// </summary>
         public void ShowDataGameCenter(TabsGameCenter tabName)
         {
+            // A load for a tab no longer chosen, or for a closed panel, is not shown.
+            if (tabName != currentTab || !PanelLeaderboad.activeSelf)
+            {
+                return;
+            }
             LoadingLeaderboard.SetActive(false);
             currentTab = tabName;
             switch (tabName)

@@ -24,6 +24,11 @@ namespace UnityEngine.Events
             calls.RemoveAll(c => c == call);
         }
 
+        public void RemoveAllListeners()
+        {
+            calls.Clear();
+        }
+
         public void Invoke()
         {
             foreach (UnityAction call in calls.ToList())
