@@ -90,6 +90,7 @@ namespace Tests
                 play.FillUp();
                 play.Do("wait 6", "click BtnPanelCancelOMC", "click BtnReturnHomeOMC", "wait 3");
                 Assert.Contains("TxtStatusGameOver \"Great job!\"", play.Screen());
+                Assert.DoesNotContain("BtnReturnHomeOMC [button]", play.Screen());
                 play.Do("click BtnShareFacebook", "wait 0.1");
                 Assert.Contains("facebook share: https://play.google.com/store/apps/details?id=com.example.windpi", Engine.Notices);
 

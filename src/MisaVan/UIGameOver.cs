@@ -120,6 +120,9 @@ namespace MisaVan
         {
             Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.SfxTouchButton);
             isClickCancelOMC = true;
+            // The offer's countdown ends here, so it cannot bring the button back on the final screen.
+            isCountDownOMC = false;
+            timeCount = 0;
             PanelGameOver.SetActive(false);
             CheckPlusScore();
 
