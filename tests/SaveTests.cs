@@ -138,6 +138,10 @@ namespace Tests
                 play.Do("wait 2", "click BtnPlayClassic", "wait 2");
                 Assert.Contains("  2  .. .. .. .. ..", play.Screen());
                 Assert.Equal(0, play.Logic.Score);
+
+                play.FillBoard();
+                play.Do("click BtnPauseGame", "click BtnReturnHome", "wait 3", "click BtnPlayClassic", "wait 2");
+                Assert.Contains("  2  .. .. .. .. ..", play.Screen());
             }
         }
 

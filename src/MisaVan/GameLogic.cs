@@ -313,6 +313,7 @@ namespace MisaVan
                 Score = 0;
                 Singleton<EventBroadcast>.Instance.ShowUndoInitSlot(IndexUndo, false);
                 isFirstTimeLogin = false;
+                IsClassicReturnHome = false;
                 Instance.RemoveMap();
                 switch (Instance.CurrentGameMode)
                 {
@@ -2064,6 +2065,7 @@ namespace MisaVan
                 Score = 0;
                 Singleton<EventBroadcast>.Instance.ShowUndoInitSlot(IndexUndo, false);
                 isFirstTimeLoginAdvancedMode = false;
+                IsAdvancedReturnHome = false;
                 Instance.RemoveMap();
                 switch (Instance.CurrentGameMode)
                 {
