@@ -826,12 +826,11 @@ namespace MisaVan
         }
 
         /// <summary>
-        /// Dictionary lookup uses the stored code as is, and the default string comparer is
-        /// case-sensitive.
+        /// The code is upper-cased before lookup, as in GetAvgAdValue.
         /// </summary>
         public bool ShouldTrackAdValue()
         {
-            var countryCode = GetBranchCountry();
+            var countryCode = GetBranchCountry().ToUpper();
             return avgAdValues.ContainsKey( countryCode );
         }
 

@@ -71,7 +71,7 @@ namespace MisaVan
         /// </summary>
         public void CancelAllNotif()
         {
-            reminder = new AndroidJavaClass(fullClassName);
+            reminder = reminder ?? new AndroidJavaClass(fullClassName);
             reminder.CallStatic("CancelAll");
         }
 
@@ -87,7 +87,7 @@ namespace MisaVan
         /// <param name="s">Second.</param>
         private void ScheduleNotif(int idNotification, WeekDay weekDay = WeekDay.SUN, string title = "Title", string content = "Content", int h = 0, int m = 0, int s = 0)
         {
-            reminder = new AndroidJavaClass(fullClassName);
+            reminder = reminder ?? new AndroidJavaClass(fullClassName);
             // The weekday goes to Java as its enum integer, so the enum's numbering must match
             // what the plugin expects.
             reminder.CallStatic("SetRepeatingNotificationEveryWeek", idNotification, (int) weekDay, h, m, s, title, content);

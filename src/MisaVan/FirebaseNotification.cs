@@ -17,6 +17,11 @@ namespace MisaVan {
             }
         }
 
+        private void OnDestroy () {
+            FirebaseMessaging.TokenReceived -= OnTokenReceived;
+            FirebaseMessaging.MessageReceived -= OnMessageReceived;
+        }
+
         public void OnTokenReceived (object sender, TokenReceivedEventArgs token) {
             Debug.Log ("Received Registration Token: " + token.Token);
         }

@@ -2931,13 +2931,15 @@ namespace MisaVan
         {
             var now = System.DateTime.Now;
             System.DateTime start = System.DateTime.Parse(PlayerPrefs.GetString("FirstDatePlay", System.DateTime.Now.ToString()));
+            // Days are counted between the calendar dates, so a month's end is crossed too.
+            int days = (now.Date - start.Date).Days;
 
-            if (now.Day == start.Day || ((now.Day == (start.Day + 1)) && (start.Hour == 23 && start.Minute > 45)))
+            if (days == 0 || ((days == 1) && (start.Hour == 23 && start.Minute > 45)))
             {
                 isCountTimePlayGame = true;
                 timeCountInGameDay0 = PlayerPrefs.GetFloat("TOTAL_TIME_DAY0_COUNT", timeCountInGameDay0);
             }
-            else if ((now.Day == (start.Day + 1) && !(start.Hour == 23 && start.Minute > 45)) || ((now.Day == (start.Day + 2)) && (start.Hour == 23 && start.Minute > 45)))
+            else if ((days == 1 && !(start.Hour == 23 && start.Minute > 45)) || ((days == 2) && (start.Hour == 23 && start.Minute > 45)))
             {
                 isCountTimePlayGame = false;
 

@@ -32,13 +32,14 @@ namespace Framework.Analytics
             if (ignoreSDKs != null && ignoreSDKs.IndexOf(AnalyticsSDK.AppsFlyer) >= 0) return;
             
             Dictionary<string, string> tempParams = null;
-            // Every value is flattened with ToString under the current culture, so 3 becomes "3".
+            // Every value is flattened with ToString under the current culture, so 3 becomes "3";
+            // a null value becomes an empty string.
             if (parameters != null && parameters.Count > 0)
             {
                 tempParams = new Dictionary<string, string>();
                 foreach (KeyValuePair<string, object> pair in parameters)
                 {
-                    tempParams[pair.Key] = pair.Value.ToString();
+                    tempParams[pair.Key] = System.Convert.ToString(pair.Value);
                 }
             }
             // Null and empty parameters both end up as an empty dictionary, not null.
