@@ -319,8 +319,8 @@ namespace MisaVan
         }
 
         /// <summary>
-        /// Shared by cached taps and the load-finished event. It hides the spinner and records the
-        /// tab before building any view, because SetupUserInfo reads currentTab.
+        /// Shared by cached taps and the load-finished event. It hides the spinner before building
+        /// any view; LoadData has already recorded currentTab, which SetupUserInfo reads.
         /// </summary>
         public void ShowDataGameCenter(TabsGameCenter tabName)
         {
@@ -330,7 +330,6 @@ namespace MisaVan
                 return;
             }
             LoadingLeaderboard.SetActive(false);
-            currentTab = tabName;
             switch (tabName)
             {
                 case TabsGameCenter.LEADERBOARD_CLASSIC:
