@@ -1,9 +1,9 @@
-// Stand-in for the Flurry plugin (TORVONO): each event and payment is written to Player.log.
+// Stand-in for the Flurry plugin (namespace KHD): each event and payment is written to Player.log.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-namespace TORVONO
+namespace KHD
 {
     public class FlurryAnalytics
     {

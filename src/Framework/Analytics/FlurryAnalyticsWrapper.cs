@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using TORVONO;
+using KHD;
 
 namespace Framework.Analytics
 {
