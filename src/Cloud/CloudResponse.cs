@@ -98,9 +98,7 @@ namespace Cloud
 					// gives null.
 					string errString = responseAsDict["errorMessage"] as string;
 
-					ErrorMessage ers = ErrorMessage.buildFromJson( GenericsJSONParser.JsonDecode( errString ) );
-
-					return ers;
+					return ErrorMessage.buildFromJson( GenericsJSONParser.JsonDecode( errString ) );
 				}
 			} 
 			catch (Exception) 
@@ -133,9 +131,9 @@ namespace Cloud
 		
 		public static CloudResponse build (WWW www)
 		{
-			CloudResponse a = new CloudResponse();
-			a.parseResponse( www );
-			return a;
+			CloudResponse response = new CloudResponse();
+			response.parseResponse( www );
+			return response;
 		}
 	}
 }

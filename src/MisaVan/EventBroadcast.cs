@@ -65,12 +65,12 @@ namespace MisaVan
         }
 
         /// <summary>
-        /// The flag is passed unchanged under DisableUIInteract, so listeners read it by that ID's
-        /// meaning.
+        /// True turns the UI buttons on and false turns them off, though the event ID reads
+        /// DisableUIInteract.
         /// </summary>
-        public void EnableInteractUI(bool isDisable)
+        public void EnableInteractUI(bool isEnabled)
         {
-            EventDispatcher.Broadcast(EventID.DisableUIInteract, isDisable);
+            EventDispatcher.Broadcast(EventID.DisableUIInteract, isEnabled);
         }
 
         public void CancelChangeItems()

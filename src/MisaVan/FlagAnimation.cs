@@ -77,11 +77,7 @@ namespace MisaVan
                 WaitForShowAnimationLeaf();
             }
         }
-        /// <summary>
-        /// The parameter currentDirection here is the clip prefix string, which shadows the field
-        /// of the same name.
-        /// </summary>
-        public void TranslateFlagTo(string currentDirection, Direction toDirection)
+        public void TranslateFlagTo(string clipPrefix, Direction toDirection)
         {
             // The transition plays once, and after 0.667 s the looping idle clip for the target
             // direction replaces it.
@@ -89,16 +85,16 @@ namespace MisaVan
             switch (toDirection)
             {
                 case Direction.DOWN:
-                    FlagSpine.AnimationName = currentDirection + "down";
+                    FlagSpine.AnimationName = clipPrefix + "down";
                     break;
                 case Direction.LEFT:
-                    FlagSpine.AnimationName = currentDirection + "left";
+                    FlagSpine.AnimationName = clipPrefix + "left";
                     break;
                 case Direction.RIGHT:
-                    FlagSpine.AnimationName = currentDirection + "right";
+                    FlagSpine.AnimationName = clipPrefix + "right";
                     break;
                 case Direction.UP:
-                    FlagSpine.AnimationName = currentDirection + "up";
+                    FlagSpine.AnimationName = clipPrefix + "up";
                     break;
                 default:
                     break;

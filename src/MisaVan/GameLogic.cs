@@ -380,8 +380,8 @@ namespace MisaVan
         public void HandlePutBlockOnMap(int row, int col, int indexSlot)
         {
             Block currentBlock = indexSlot == 1 ? Block1 : indexSlot == 2 ? Block2 : Block3;
-            bool canInitMap = SetDataBlock(row, col, currentBlock);
-            if (!canInitMap)
+            bool isPlaced = SetDataBlock(row, col, currentBlock);
+            if (!isPlaced)
             {
                 Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.SfxMisplacedChecker);
                 return;
@@ -1496,24 +1496,22 @@ namespace MisaVan
         /// </summary>
         private void AnimationUndo()
         {
-            // This local PositionInit shadows the board-origin field of the same name. It holds
-            // the slot's home position for the tween callback.
-            Vector3 PositionInit = Vector3.zero;
+            Vector3 slotPosition = Vector3.zero;
 
             switch (IndexUndo)
             {
                 case 1:
                     {
-                        PositionInit = Block1.transform.position;
+                        slotPosition = Block1.transform.position;
                         Block1.Items[0].Type = Blocks[UndoCell.row, UndoCell.col].Items[0].Type;
                         Block1.Items[1].Type = Blocks[UndoCell.row, UndoCell.col].Items[1].Type;
                         Block1.gameObject.SetActive(true);
                         Block1.transform.position = Blocks[UndoCell.row, UndoCell.col].transform.position;
                         Block1.GetComponent<InitSlot>().EnableDetect(false);
-                        Block1.transform.DOMove(PositionInit, 0.4f).OnComplete(() =>
+                        Block1.transform.DOMove(slotPosition, 0.4f).OnComplete(() =>
                         {
                             Block1.DOKill();
-                            Block1.transform.position = PositionInit;
+                            Block1.transform.position = slotPosition;
                             Block1.GetComponent<InitSlot>().EnableDetect(true);
                             Block1.GetComponent<InitSlot>().DetectObj.IsNotChoosed = true;
                         });
@@ -1521,16 +1519,16 @@ namespace MisaVan
                     break;
                 case 2:
                     {
-                        PositionInit = Block2.transform.position;
+                        slotPosition = Block2.transform.position;
                         Block2.Items[0].Type = Blocks[UndoCell.row, UndoCell.col].Items[0].Type;
                         Block2.Items[1].Type = Blocks[UndoCell.row, UndoCell.col].Items[1].Type;
                         Block2.gameObject.SetActive(true);
                         Block2.transform.position = Blocks[UndoCell.row, UndoCell.col].transform.position;
                         Block2.GetComponent<InitSlot>().EnableDetect(false);
-                        Block2.transform.DOMove(PositionInit, 0.5f).OnComplete(() =>
+                        Block2.transform.DOMove(slotPosition, 0.5f).OnComplete(() =>
                         {
                             Block2.DOKill();
-                            Block2.transform.position = PositionInit;
+                            Block2.transform.position = slotPosition;
                             Block2.GetComponent<InitSlot>().EnableDetect(true);
                             Block2.GetComponent<InitSlot>().DetectObj.IsNotChoosed = true;
                         });
@@ -1538,16 +1536,16 @@ namespace MisaVan
                     break;
                 case 3:
                     {
-                        PositionInit = Block3.transform.position;
+                        slotPosition = Block3.transform.position;
                         Block3.Items[0].Type = Blocks[UndoCell.row, UndoCell.col].Items[0].Type;
                         Block3.Items[1].Type = Blocks[UndoCell.row, UndoCell.col].Items[1].Type;
                         Block3.gameObject.SetActive(true);
                         Block3.transform.position = Blocks[UndoCell.row, UndoCell.col].transform.position;
                         Block3.GetComponent<InitSlot>().EnableDetect(false);
-                        Block3.transform.DOMove(PositionInit, 0.5f).OnComplete(() =>
+                        Block3.transform.DOMove(slotPosition, 0.5f).OnComplete(() =>
                         {
                             Block3.DOKill();
-                            Block3.transform.position = PositionInit;
+                            Block3.transform.position = slotPosition;
                             Block3.GetComponent<InitSlot>().EnableDetect(true);
                             Block3.GetComponent<InitSlot>().DetectObj.IsNotChoosed = true;
                         });
@@ -2230,8 +2228,8 @@ namespace MisaVan
             // Bonus for mixing colours and lines in one clear. Example: 2 colours and 3 lines give
             // 5*1 + 10*2 = 25. A single colour on a single line gives 0.
             int compoScore = 5 * (totalColor - 1) + 10 * (totalLine - 1);
-            int score = baseScore + compoScore;
-            int scoreTemp = score;
+            int gemScore = baseScore + compoScore;
+            int baseGemScore = gemScore;
             int scoreAdd = 0;
 
             if (scorePerType.ContainsKey(ItemType.ITEM1))
@@ -2288,15 +2286,15 @@ namespace MisaVan
                     // = 15, and the four together score 60.
                     if (scorePerType[typeItem] > 3)
                     {
-                        score = scoreTemp + (5 * (scorePerType[typeItem] - 3));
+                        gemScore = baseGemScore + (5 * (scorePerType[typeItem] - 3));
                     }
                     else
                     {
-                        score = scoreTemp;
+                        gemScore = baseGemScore;
                     }
                 }
-                Blocks[ListBlockWin[i].row, ListBlockWin[i].col].GetComponent<AnimationBlock>().ShowScore(score, typeItem);
-                scoreAdd += score;
+                Blocks[ListBlockWin[i].row, ListBlockWin[i].col].GetComponent<AnimationBlock>().ShowScore(gemScore, typeItem);
+                scoreAdd += gemScore;
             }
 
             if (ListBlockWin.Count > 0)
@@ -2306,20 +2304,20 @@ namespace MisaVan
             }
 
             // GemCLeared
-            int gemColor = -1;
-            // gemColor picks the banner level from whichever is larger, the longest run beyond 4
+            int multiGemLevel = -1;
+            // multiGemLevel picks the banner level from whichever is larger, the longest run beyond 4
             // or the number of extra colours. Example: 2 colours with no run over 3 gives max(0-4,
             // 0) = 0, "Clever!". A run of 6 in one colour gives 2, "Awesome!".
             if (totalColor >= 2 || maxNumGemWin >= 4)
             {
-                gemColor = maxNumGemWin - 4;
-                if ((totalColor - 2) > gemColor)
+                multiGemLevel = maxNumGemWin - 4;
+                if ((totalColor - 2) > multiGemLevel)
                 {
-                    gemColor = totalColor - 2;
+                    multiGemLevel = totalColor - 2;
                 }
 
                 string multiSubject = string.Empty;
-                switch (gemColor)
+                switch (multiGemLevel)
                 {
                     case 0:
                         multiSubject = "Clever!";
@@ -2341,7 +2339,7 @@ namespace MisaVan
                         break;
                 }
 
-                Singleton<EventBroadcast>.Instance.ShowScoreContent(multiSubject, ScoreType.MULTI_GEM_COLOR, gemColor);
+                Singleton<EventBroadcast>.Instance.ShowScoreContent(multiSubject, ScoreType.MULTI_GEM_COLOR, multiGemLevel);
             }
 
             if (totalLine >= 2)
@@ -2395,7 +2393,7 @@ namespace MisaVan
 
                 // When a colour banner was already shown, the line banner uses one level higher.
                 // This keeps the two messages at distinct levels.
-                if (gemColor >= 0)
+                if (multiGemLevel >= 0)
                 {
                     Singleton<EventBroadcast>.Instance.ShowScoreContent(mutiLineSubject, ScoreType.MULTI_LINE, totalLine - 1);
                 }
@@ -2812,16 +2810,16 @@ namespace MisaVan
             // Handle display case 3
             if(PlayerPrefs.GetString("TIME_TEMP_END_SESSION") != string.Empty)
             {
-                System.DateTime endTimeSession = System.DateTime.Now;
-                System.DateTime startTimeSession = System.DateTime.Parse(PlayerPrefs.GetString("TIME_TEMP_END_SESSION"));
-                double timeSpend = (endTimeSession - startTimeSession).TotalSeconds;
+                System.DateTime now = System.DateTime.Now;
+                System.DateTime lastSessionEnd = System.DateTime.Parse(PlayerPrefs.GetString("TIME_TEMP_END_SESSION"));
+                double timeSpend = (now - lastSessionEnd).TotalSeconds;
                 float minutes = (float)timeSpend / 60f;
                 minutes = Utilities.FloatToInt(minutes);
 
                 if (minutes > 5)
                 {
                     System.DateTime startTimePlay = System.DateTime.Parse(PlayerPrefs.GetString("TimeStartSession"));
-                    timeSpend = (startTimeSession - startTimePlay).TotalSeconds;
+                    timeSpend = (lastSessionEnd - startTimePlay).TotalSeconds;
                     minutes = (float)timeSpend / 60f;
                     minutes = Utilities.FloatToInt(minutes);
 
@@ -2856,9 +2854,7 @@ namespace MisaVan
                 }
                 else
                 {
-                    var hourCurrent = System.DateTime.Now;
-                    var hourPrev = date;
-                    double numHour = (hourCurrent - hourPrev).TotalHours;
+                    double numHour = (System.DateTime.Now - date).TotalHours;
                     if (numHour > 24)
                     {
                         PlayerPrefs.SetInt("IS_NEW_DAY", 1);

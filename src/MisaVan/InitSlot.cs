@@ -37,9 +37,9 @@ namespace MisaVan
             {
                 // Depth 100 sets the world plane, and the offset keeps the piece 1.35 units above
                 // the finger. A fresh 0.2 s tween starts each frame.
-                Vector3 temp = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 100));
-                temp += new Vector3(0, offset, 0);
-                gameObject.transform.DOMove(temp, 0.2f);
+                Vector3 targetPosition = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 100));
+                targetPosition += new Vector3(0, offset, 0);
+                gameObject.transform.DOMove(targetPosition, 0.2f);
             }
         }
         void OnMouseDrag()

@@ -341,11 +341,11 @@ namespace MisaVan
         /// it opens to unlock. Opening the panel blocks board clicks, and every close path must
         /// unblock them.
         /// </summary>
-        public virtual void HandleShowPaneBuyHelp(bool isUnlock)
+        public virtual void HandleShowPaneBuyHelp(bool isBuyMore)
         {
             SoundManager.Instance.PlaySfx(SoundManager.Instance.SfxTouchButton);
 
-            if (isUnlock)
+            if (isBuyMore)
             {
                 TrackingManager.TrackingTapButton(btnBuyMoreType);
                 TrackingManager.TrackingScreenView(screenRefillBooster);
@@ -385,7 +385,7 @@ namespace MisaVan
             // Refill follows a fixed order within one game: NONE offers the video, WATCH_VIDEO
             // offers IAP, and IAP offers nothing more. HandleBuyMoreBoosterSuccess moves the step
             // forward.
-            if (isUnlock)
+            if (isBuyMore)
             {
                 var currentStep = StepBuyMoreBooster.NONE;
                 switch (boosterType)

@@ -482,8 +482,8 @@ namespace MisaVan
 
             GameLogic.Instance.IsOneMoreChanceDone = false;
 
-            int timePlayRatingUS = PlayerPrefs.GetInt("TimePlayRating");
-            PlayerPrefs.SetInt("TimePlayRating", timePlayRatingUS + 1);
+            int timePlayRating = PlayerPrefs.GetInt("TimePlayRating");
+            PlayerPrefs.SetInt("TimePlayRating", timePlayRating + 1);
 
             SoundManager.Instance.PlaySfx(SoundManager.Instance.SfxTouchButton);
 
@@ -550,14 +550,14 @@ namespace MisaVan
 
         public void HandleHighestScore()
         {
-            int currentScore = GameLogic.Instance.CurrentGameMode == GameMode.CLASSIC
+            int highestScore = GameLogic.Instance.CurrentGameMode == GameMode.CLASSIC
                 ? GameLogic.Instance.HighestScoreClassic
                 : GameLogic.Instance.HighestScoreAdventure;
 
             // The activeSelf check stops a second record event from restarting the celebration
             // while it is already playing. A best score of 0 shows no celebration, but the
             // highest-score label is still hidden and moved to the centre.
-            if (currentScore > 0 && !AnimationGotHighScore.gameObject.activeSelf)
+            if (highestScore > 0 && !AnimationGotHighScore.gameObject.activeSelf)
             {
                 ParticleFirework.SetActive(true);
                 AnimationGotHighScore.gameObject.SetActive(true);

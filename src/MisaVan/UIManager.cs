@@ -108,31 +108,30 @@ namespace MisaVan
         #region Private Members
 
         /// <summary>
-        /// The parameter is assigned straight to enabled, so passing true turns the buttons on
-        /// despite the name.
+        /// Turns the gameplay, booster, home and game-over buttons on or off.
         /// </summary>
-        public void HandleDisableInteractUI(bool isDisable)
+        public void HandleDisableInteractUI(bool isEnabled)
         {
-            UIGamePlay.BtnGuide.enabled = isDisable;
-            UIGamePlay.BtnPauseGame.enabled = isDisable;
+            UIGamePlay.BtnGuide.enabled = isEnabled;
+            UIGamePlay.BtnPauseGame.enabled = isEnabled;
 
-            UIHelpChangeDirection.BtnChangeDirection.enabled = isDisable;
-            UIHelpRemoveItem.BtnDestroyItem.enabled = isDisable;
-            UIHelpSwithItems.BtnSwitchItems.enabled = isDisable;
-            UIHelpRainbow.BtnHelpRainbow.enabled = isDisable;
-            UIHelpChangeDirection.BtnLock.enabled = isDisable;
-            UIHelpRemoveItem.BtnLock.enabled = isDisable;
-            UIHelpSwithItems.BtnLock.enabled = isDisable;
-            UIHelpRainbow.BtnLock.enabled = isDisable;
+            UIHelpChangeDirection.BtnChangeDirection.enabled = isEnabled;
+            UIHelpRemoveItem.BtnDestroyItem.enabled = isEnabled;
+            UIHelpSwithItems.BtnSwitchItems.enabled = isEnabled;
+            UIHelpRainbow.BtnHelpRainbow.enabled = isEnabled;
+            UIHelpChangeDirection.BtnLock.enabled = isEnabled;
+            UIHelpRemoveItem.BtnLock.enabled = isEnabled;
+            UIHelpSwithItems.BtnLock.enabled = isEnabled;
+            UIHelpRainbow.BtnLock.enabled = isEnabled;
 
-            UIHome.BtnPlayClassic.enabled = isDisable;
-            UIHome.BtnPlayAdventure.enabled = isDisable;
-            UIHome.BtnShowLeaderboard.enabled = isDisable;
-            UISetting.BtnSetting.enabled = isDisable;
+            UIHome.BtnPlayClassic.enabled = isEnabled;
+            UIHome.BtnPlayAdventure.enabled = isEnabled;
+            UIHome.BtnShowLeaderboard.enabled = isEnabled;
+            UISetting.BtnSetting.enabled = isEnabled;
 
-            UIGameOver.BtnHome.enabled = isDisable;
-            UIGameOver.BtnPlayAgain.enabled = isDisable;
-            UIGameOver.BtnOneMoreChance.enabled = isDisable;
+            UIGameOver.BtnHome.enabled = isEnabled;
+            UIGameOver.BtnPlayAgain.enabled = isEnabled;
+            UIGameOver.BtnOneMoreChance.enabled = isEnabled;
         }
         #endregion
 

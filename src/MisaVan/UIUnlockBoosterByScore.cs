@@ -64,36 +64,36 @@ namespace MisaVan
 			// handler again on every loop.
 			trackShowBooster.Complete -= HandleUnlockBoosterDone;
 			AnimationShowBooster.gameObject.SetActive(false);
-			GameObject temp = null;
-			Transform tempTrans = null;
-			// A BoosterType outside these four leaves temp null, and the next line then throws.
+			GameObject imgBooster = null;
+			Transform positionBooster = null;
+			// A BoosterType outside these four leaves imgBooster null, and the next line then throws.
 			switch (currentBooster)
 			{
 				case BoosterType.BOOSTER1:
-					temp = ImgBooster1;
-					tempTrans = positionBoosterExactly1;
+					imgBooster = ImgBooster1;
+					positionBooster = positionBoosterExactly1;
 					break;
 				case BoosterType.BOOSTER2:
-					temp = ImgBooster2;
-					tempTrans = positionBoosterExactly2;
+					imgBooster = ImgBooster2;
+					positionBooster = positionBoosterExactly2;
 					break;
 				case BoosterType.BOOSTER3:
-					temp = ImgBooster3;
-					tempTrans = positionBoosterExactly3;
+					imgBooster = ImgBooster3;
+					positionBooster = positionBoosterExactly3;
 					break;
 				case BoosterType.BOOSTER4:
-					tempTrans = positionBoosterExactly4;
-					temp = ImgBooster4;
+					positionBooster = positionBoosterExactly4;
+					imgBooster = ImgBooster4;
 					break;
 			}
 
-			temp.transform.position = AnimationShowBooster.gameObject.transform.position;
-			temp.SetActive(true);
+			imgBooster.transform.position = AnimationShowBooster.gameObject.transform.position;
+			imgBooster.SetActive(true);
 			// Input and block placement stay disabled until this one-second flight ends and
 			// re-enables them below.
-			temp.transform.DOMove(tempTrans.position, 1f).OnComplete(() =>
+			imgBooster.transform.DOMove(positionBooster.position, 1f).OnComplete(() =>
 			{
-				temp.SetActive(false);
+				imgBooster.SetActive(false);
 				PanelUnlockBooster.gameObject.SetActive(false);
 				Singleton<EventBroadcast>.Instance.SetBlockInitCanClick(true);
 				Singleton<EventBroadcast>.Instance.EnableInteractUI(true);
