@@ -63,12 +63,12 @@ namespace MisaVan
         {
             float time = 2;
 
-            return time - (float)cell.col*0.1f;
+            return time - cell.col*0.1f;
         }
         float GetTimeBirdUp(Cell cell)
         {
             float time = 1.5f;
-            return time + (float)cell.col*0.1f;
+            return time + cell.col*0.1f;
         }
 
         /// <summary>

@@ -164,8 +164,7 @@ namespace MisaVan
                 return GetContent(0);
             }
 
-            var d = System.DateTime.Today;
-            switch (d.DayOfWeek)
+            switch (System.DateTime.Today.DayOfWeek)
             {
                 case System.DayOfWeek.Monday:
                     int count2 = GameLogic.Instance.TotalCombo2 / totalGame;

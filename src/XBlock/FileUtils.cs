@@ -31,18 +31,15 @@ namespace XBlock
         }
 
         public static bool CheckOnlineDailyAvailable() {
-            string PATH = PATH_DAILY_REWARD_FOLDER;
-            return  File.Exists(PATH);
+            return File.Exists(PATH_DAILY_REWARD_FOLDER);
         }
 
         public static bool CheckOnlineAchivementAvailable() {
-            string PATH = PATH_ACHIVEMENT_FOLDER;
-            return  File.Exists(PATH);
+            return File.Exists(PATH_ACHIVEMENT_FOLDER);
         }
 
         public static bool CheckOnlineBoosters() {
-            string PATH = PATH_BOOSTERS_FOLDER;
-            return File.Exists(PATH);
+            return File.Exists(PATH_BOOSTERS_FOLDER);
         }
 
         public static bool CheckOnlineTutorialAvailable(string name)
