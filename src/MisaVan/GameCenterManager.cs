@@ -726,7 +726,7 @@ namespace MisaVan
             PlayGamesPlatform.Instance.LoadScores(
               leaderboardClassicID,
               LeaderboardStart.TopScores,
-              100,
+              NumberLoadClassic,
               LeaderboardCollection.Public,
               LeaderboardTimeSpan.AllTime, (data) =>
               {
@@ -763,7 +763,7 @@ namespace MisaVan
             PlayGamesPlatform.Instance.LoadScores(
               leaderboardAdventureID,
               LeaderboardStart.TopScores,
-              100,
+              NumberLoadAdvance,
               LeaderboardCollection.Public,
               LeaderboardTimeSpan.AllTime, (data) =>
               {

@@ -63,9 +63,7 @@ namespace MisaVan
                 PanelNotification.SetActive(true);
                 if(DateTime.Today.DayOfWeek == DayOfWeek.Saturday || DateTime.Today.DayOfWeek == DayOfWeek.Sunday)
                 {
-                    // The upper bound is exclusive, so the index runs 0 to 5 and
-                    // ChooseContentWeekend needs at least six entries.
-                    int random = UnityEngine.Random.Range(0, 6);
+                    int random = UnityEngine.Random.Range(0, NotificationVar.ChooseContentWeekend.Length);
                     TxtNotify.text = Singleton<NotificationManager>.Instance.GetContent(NotificationVar.ChooseContentWeekend[random]);
                 }
                 else
