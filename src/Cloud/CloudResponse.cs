@@ -17,8 +17,8 @@ namespace Cloud
 		public CloudResponse() {}
 		
 		/// <summary>
-		/// Order matters: the JSON is decoded before the parse helpers run, because each of them
-		/// reads responseDecodedJson. A 401 code inside errorMessage only starts a token refresh;
+		/// Order matters: the JSON is decoded before the parse helpers run, because the data,
+		/// message and error helpers read responseDecodedJson. A 401 code inside errorMessage only starts a token refresh;
 		/// this response still keeps its parsed fields.
 		/// </summary>
 		public virtual void parseResponse ( WWW www )

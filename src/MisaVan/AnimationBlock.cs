@@ -69,7 +69,7 @@ namespace MisaVan
             base.Start();
             animatorBlock = GetComponent<Animator>();
             blockData = GetComponent<Block>();
-            // Caches the second item's renderer so jump and wind handling can raise and restore
+            // Caches the second item's renderer so jump and wind handling can lower and restore
             // its sorting order. Items needs at least two entries.
             orderLayerItem2 = blockData.Items[1].GetComponent<SpriteRenderer>();
             Score.sortingOrder = 9;
@@ -83,7 +83,7 @@ namespace MisaVan
             
         }
         /// <summary>
-        /// Raises the second item to order 5 for the jump. HandleAfterWind puts it back to 6.
+        /// Lowers the second item to order 5 for the jump. HandleAfterWind puts it back to 6.
         /// </summary>
         public void HandleShowAnimationItemJump(Direction direction)
         {
@@ -171,7 +171,7 @@ namespace MisaVan
             animatorBlock.Play(HashId.None, 0, 0f);
         }
         /// <summary>
-        /// Restores the second item's sorting order to 6 after the jump raised it to 5.
+        /// Restores the second item's sorting order to 6 after the jump lowered it to 5.
         /// </summary>
         public void HandleAfterWind()
         {

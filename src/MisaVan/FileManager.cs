@@ -173,7 +173,7 @@ namespace MisaVan
                 
 
             // The first index is the outer loop, so entries run blocks[0,0], blocks[0,1], and so
-            // on. A 3x3 classic board gives 2 + 9 = 11 entries. Every board cell needs at least
+            // on. A 5x5 classic board gives 2 + 25 = 27 entries. Every board cell needs at least
             // two Items.
             for (int i = 0; i < blocks.GetLength(0); i++)
             {

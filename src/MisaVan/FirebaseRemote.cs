@@ -288,7 +288,7 @@ namespace MisaVan {
         }
 
         /// <summary>
-        /// Nothing shown calls this; developer mode loosens fetch throttling while testing.
+        /// Nothing calls this; developer mode loosens fetch throttling while testing.
         /// </summary>
         void enableDeveloperMode () {
             var settings = new ConfigSettings () {

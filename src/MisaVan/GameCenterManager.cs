@@ -296,8 +296,7 @@ namespace MisaVan
             for (int i = 0; i < AchievementCondiction.HighScore.Length; i++)
             {
                 // Progress toward one tier is the best score over that tier's threshold, e.g. 1500
-                // / 2000 = 0.75, reported as 75. A threshold of zero gives infinity in float
-                // division, so that tier counts as reached.
+                // / 2000 = 0.75, reported as 75.
                 double process = (float)highestScore / (float)AchievementCondiction.HighScore[i];
 
                 if (process >= 1)

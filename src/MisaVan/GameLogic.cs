@@ -186,8 +186,8 @@ namespace MisaVan
         }
 
         /// <summary>
-        /// Cells are scaled to fit a fixed board width of 5 units. Example: 5x5 gives scale 1 and a
-        /// step of 1.7. 6x6 gives scale 0.833 and a step of about 1.417.
+        /// Cells are scaled so the board is as wide as five full-size cells. Example: 5x5 gives
+        /// scale 1 and a step of 1.7. 6x6 gives scale 0.833 and a step of about 1.417.
         /// </summary>
         private void InitMap()
         {
@@ -910,7 +910,7 @@ namespace MisaVan
                 // In the tutorial, the tutorial flow starts the next round itself.
                 if (IsTutorial == false)
                 {
-                    // A chain of at least two clears after the first shows "Relentless" with the
+                    // A chain of two or more clears shows "Relentless" with the
                     // clear count, then delays the next round by 1.5 s. Example: WinTimes 3 shows
                     // "Relentless 2".
                     if (WinTimes > 2)
@@ -2743,7 +2743,7 @@ namespace MisaVan
         }
 
         /// <summary>
-        /// Pausing saves the game and session counters. Resuming counts a new session start.
+        /// Pausing saves the game and session counters. Resuming runs the session-start check.
         /// </summary>
         private void OnApplicationPause(bool pause)
         {
@@ -2927,7 +2927,7 @@ namespace MisaVan
         {
             var now = System.DateTime.Now;
             System.DateTime start = System.DateTime.Parse(PlayerPrefs.GetString("FirstDatePlay", System.DateTime.Now.ToString()));
-            // Days are counted between the calendar dates, so a month's end is crossed too.
+            // Whole calendar days since the first play date.
             int days = (now.Date - start.Date).Days;
 
             if (days == 0 || ((days == 1) && (start.Hour == 23 && start.Minute > 45)))

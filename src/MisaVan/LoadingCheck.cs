@@ -37,8 +37,7 @@ namespace MisaVan
             if (isObjectEnable)
             {
                 time += Time.deltaTime;
-                // Seconds of unscaled-by-pause frame time; for example, at 60 fps this fires after
-                // about 601 frames.
+                // Hides the object once it has stayed active for more than 10 seconds.
                 if (time > 10)
                 {
                     gameObject.SetActive(false);

@@ -38,7 +38,8 @@ namespace MisaVan
 
         public override void AddListener()
         {
-            // Re-running on SetupTypeBGBlock lets the pattern refresh after ImageBG changes.
+            // Re-running on SetupTypeBGBlock refreshes the pattern once InitMap gives a pooled
+            // cell new Row and Col values.
             EventDispatcher.AddListener(EventID.SetupTypeBGBlock, HandleShowBGBlock);
             EventDispatcher.AddListener<Cell>(EventID.TutorialChooseCell, HandleTutorialChooseCell);
         }

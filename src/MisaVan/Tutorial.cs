@@ -294,9 +294,9 @@ namespace MisaVan
         }
 
         /// <summary>
-        /// Each StepTutorial value is entered twice: the first call (indexEachStep 0, or 1 for
-        /// STEP3) shows the step, and the next call with the same value advances it. indexEachStep
-        /// carries that sub-stage, so every path that leaves a step sets it before calling here.
+        /// STEP2, STEP4 and STEP5 run in sub-stages: a call with indexEachStep 0 shows the step,
+        /// and a later call with another value advances it. indexEachStep carries that sub-stage,
+        /// so every path that leaves a step sets it before calling here.
         /// </summary>
         public void StartTutorial(StepTutorial stepTutorial)
         {

@@ -401,7 +401,7 @@ namespace MisaVan
             ItemAchievement[6].TxtDescription.text = UIText.Achievements.Rainbows[Singleton<GameCenterManager>.Instance.ListProcessAchievement[6].Index];
 
             // Percent is on a 0 to 100 scale and fillAmount is on 0 to 1, so 45 becomes 0.45. The
-            // cast to float comes before the division so that values under 100 do not become 0.
+            // cast is needed because Percent is a double and fillAmount a float.
             ItemAchievement[0].PercentProcess.fillAmount = (float)Singleton<GameCenterManager>.Instance.ListProcessAchievement[0].Percent / 100;
             ItemAchievement[1].PercentProcess.fillAmount = (float)Singleton<GameCenterManager>.Instance.ListProcessAchievement[1].Percent / 100;
             ItemAchievement[2].PercentProcess.fillAmount = (float)Singleton<GameCenterManager>.Instance.ListProcessAchievement[2].Percent / 100;

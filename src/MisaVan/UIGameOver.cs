@@ -300,9 +300,9 @@ namespace MisaVan
         }
 
         /// <summary>
-        /// Called twice in one round when the extra chance has been used or declined. The first
-        /// pass goes through CheckPlusScore, and the second, reached from there, shows the final
-        /// buttons.
+        /// After a used extra chance, a first pass goes through CheckPlusScore, which calls this
+        /// again to show the final buttons. After a decline, HandleCancelOMG goes through
+        /// CheckPlusScore, which calls this once to show them.
         /// </summary>
         public void HandleGameOver()
         {

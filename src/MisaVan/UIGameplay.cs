@@ -351,8 +351,8 @@ namespace MisaVan
 
         public void HandleBtnPauseGameClick()
         {
-            // Slot clicks stay blocked until continue or confirm-reset is pressed. The best score
-            // needed to unlock advanced mode is saved to prefs at every pause.
+            // Slot clicks stay blocked until continue or confirm-reset is pressed. The points
+            // gathered toward unlocking advanced mode are saved to prefs at every pause.
             EventBroadcast.Instance.SetBlockInitCanClick(false);
             SoundManager.Instance.PlaySfx(SoundManager.Instance.SfxTouchButton);
             PanelGamePause.SetActive(true);

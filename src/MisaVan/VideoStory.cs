@@ -131,7 +131,7 @@ namespace MisaVan
         private void SetupStopVideo()
         {
             Screen.sleepTimeout = SleepTimeout.SystemSetting;
-            // Setting HOME starts the home song before TurnOnMusic runs.
+            // Setting HOME asks for the home song, which plays only once TurnOnMusic unmutes it.
             Singleton<SceneHandle>.Instance.SetSceneType(SCENE_TYPE.HOME);
             TurnOnMusic();
             Singleton<EventBroadcast>.Instance.ZoomInOutStart(ZoomInOutScreen.END_VIDEO_STORY);

@@ -20,8 +20,7 @@ namespace MisaVan
 
         private void ShowZoomInOut(ZoomInOutScreen screen)
         {
-            // Input is locked for the whole transition; -1 is passed to SetBlockInitCanClick as
-            // given.
+            // Input is locked for the whole transition; -1 applies to every start slot.
             Singleton<EventBroadcast>.Instance.EnableInteractUI(false);
             Singleton<EventBroadcast>.Instance.SetBlockInitCanClick(false, -1);
 
