@@ -65,7 +65,6 @@ namespace MisaVan
 
     public enum TypeBuyBooster
     {
-        ADS,
         IAP,
         WATCH_VIDEO_ADS
     }
@@ -173,11 +172,7 @@ namespace MisaVan
     /// </summary>
     public enum ScreenView
     {
-        Advanced,
-        Classic,
         Scr_Achievements,
-        Scr_Adventure_Gameplay,
-        Scr_Arcade,
         Scr_Booster1_Lock,
         Scr_Booster1_Refill,
         Scr_Booster1_UnLock,
@@ -190,8 +185,6 @@ namespace MisaVan
         Scr_Booster4_Lock,
         Scr_Booster4_Refill,
         Scr_Booster4_UnLock,
-        Scr_Classic,
-        Scr_Classic_Gameplay,
         Scr_FirstComeHome,
         Scr_GameOver_Advanced,
         Scr_GameOver_Classic,
@@ -205,9 +198,7 @@ namespace MisaVan
         Scr_Leaderboard_Classic,
         Scr_Loading,
         Scr_Notification,
-        Scr_Rating,
-        Scr_Score,
-        Scr_SeasonScore
+        Scr_Rating
     }
 
     /// <summary>
