@@ -111,14 +111,10 @@ namespace Tests
         [Fact]
         public void ThePlayerComingBackTheNextDayIsTrackedOnce()
         {
-            if (DateTime.Now.Day == 1)
-            {
-                return;
-            }
             string data = Play.ReturningData(("TimePlayGame", 4), ("HighestScoreClassic", 300));
             using (Play play = new Play(data))
             {
-                PlayerPrefs.SetString("FirstDatePlay", DateTime.Now.AddDays(-1).ToString());
+                PlayerPrefs.SetString("FirstDatePlay", DateTime.Today.AddDays(-1).AddHours(12).ToString());
                 play.Do("wait 2");
                 Assert.Contains("[Firebase] event DAY_1_RETURN DAY_0_TIME_SPEND=0 NUM_GAME=4 HIGH_SCORE=300", play.Log());
             }
