@@ -18,8 +18,8 @@ namespace Cloud
 		
 		/// <summary>
 		/// Order matters: the JSON is decoded before the parse helpers run, because the data,
-		/// message and error helpers read responseDecodedJson. A 401 code inside errorMessage only starts a token refresh;
-		/// this response still keeps its parsed fields.
+		/// message and error helpers read responseDecodedJson. A 401 code inside errorMessage
+		/// only starts a token refresh; this response still keeps its parsed fields.
 		/// </summary>
 		public virtual void parseResponse ( WWW www )
 		{

@@ -910,9 +910,8 @@ namespace MisaVan
                 // In the tutorial, the tutorial flow starts the next round itself.
                 if (IsTutorial == false)
                 {
-                    // A chain of two or more clears shows "Relentless" with the
-                    // clear count, then delays the next round by 1.5 s. Example: WinTimes 3 shows
-                    // "Relentless 2".
+                    // A chain of two or more clears shows "Relentless" with the clear count, then
+                    // delays the next round by 1.5 s. Example: WinTimes 3 shows "Relentless 2".
                     if (WinTimes > 2)
                     {
                         Singleton<EventBroadcast>.Instance.ShowScoreContent("Relentless " + (WinTimes - 1), ScoreType.MULTI_TIMES, WinTimes - 2);
@@ -2305,9 +2304,9 @@ namespace MisaVan
 
             // GemCLeared
             int multiGemLevel = -1;
-            // multiGemLevel picks the banner level from whichever is larger, the longest run beyond 4
-            // or the number of extra colours. Example: 2 colours with no run over 3 gives max(0-4,
-            // 0) = 0, "Clever!". A run of 6 in one colour gives 2, "Awesome!".
+            // multiGemLevel picks the banner level from whichever is larger, the longest run
+            // beyond 4 or the number of extra colours. Example: 2 colours with no run over 3 gives
+            // max(0-4, 0) = 0, "Clever!". A run of 6 in one colour gives 2, "Awesome!".
             if (totalColor >= 2 || maxNumGemWin >= 4)
             {
                 multiGemLevel = maxNumGemWin - 4;

@@ -234,9 +234,8 @@ namespace MisaVan
 
         /// <summary>
         /// For an already requested tab, the data is shown at once, unless that tab's load is still
-        /// under way. Otherwise a load is requested
-        /// and the data appears later through the ShowDataGameCenter event. The tab highlight
-        /// changes right away in both cases.
+        /// under way. Otherwise a load is requested and the data appears later through the
+        /// ShowDataGameCenter event. The tab highlight changes right away in both cases.
         /// </summary>
         public void LoadData(TabsGameCenter tabName)
         {
