@@ -120,16 +120,6 @@ namespace UnityEngine
         {
             get { return Engine.FrameTime; }
         }
-
-        public static float time
-        {
-            get { return (float)Engine.time; }
-        }
-
-        public static int frameCount
-        {
-            get { return Engine.frameCount; }
-        }
     }
 
     public class Input
@@ -190,7 +180,6 @@ namespace UnityEngine
         public float aspect
         {
             get { return (float)Screen.width / Screen.height; }
-            set { }
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 p)

@@ -19,7 +19,6 @@ namespace UnityEngine
         public long status;
         public string text = string.Empty;
         public string error;
-        public bool networkError;
         public readonly Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         public HttpCall(string url, byte[] body, Dictionary<string, string> requestHeaders)
@@ -89,7 +88,6 @@ namespace UnityEngine
             status = code;
             text = content;
             error = failure;
-            networkError = code == 0;
             done = true;
         }
     }
@@ -97,11 +95,6 @@ namespace UnityEngine
     public class WWW : IDisposable, IDoneWaitable
     {
         private readonly HttpCall call;
-
-        public WWW(string url)
-        {
-            call = new HttpCall(url, null, null);
-        }
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
@@ -191,7 +184,7 @@ namespace UnityEngine.Networking
 
         public bool isNetworkError
         {
-            get { return isDone && call.networkError; }
+            get { return isDone && call.status == 0; }
         }
 
         public bool isHttpError
@@ -244,12 +237,6 @@ namespace UnityEngine.Video
         private bool prepared;
         private float left;
         private readonly Texture frame = new Texture { name = "VideoFrame" };
-
-        public float length
-        {
-            get { return clipLength; }
-            set { clipLength = value; }
-        }
 
         public bool isPrepared
         {

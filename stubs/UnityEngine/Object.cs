@@ -133,10 +133,6 @@ namespace UnityEngine
         [SerializeField]
         private int layerIndex;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         /// <summary>
         /// A RectTransform among the component types replaces the plain Transform, as for UI objects.
         /// </summary>
@@ -286,7 +282,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return parentTransform; }
-            set { SetParent(value); }
         }
 
         public Transform root

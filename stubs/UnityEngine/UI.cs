@@ -155,9 +155,6 @@ namespace UnityEngine.UI
         [SerializeField]
         private bool isInteractable = true;
 
-        [SerializeField]
-        private Graphic targetGraphic;
-
         public bool interactable
         {
             get { return isInteractable; }
@@ -166,8 +163,7 @@ namespace UnityEngine.UI
 
         public Image image
         {
-            get { return targetGraphic as Image ?? GetComponent<Image>(); }
-            set { targetGraphic = value; }
+            get { return GetComponent<Image>(); }
         }
 
         public virtual bool IsInteractable()
@@ -182,12 +178,11 @@ namespace UnityEngine.UI
         {
         }
 
-        private ButtonClickedEvent clicked = new ButtonClickedEvent();
+        private readonly ButtonClickedEvent clicked = new ButtonClickedEvent();
 
         public ButtonClickedEvent onClick
         {
             get { return clicked; }
-            set { clicked = value; }
         }
     }
 
