@@ -148,11 +148,11 @@ namespace Player
         }
 
         /// <summary>
-        /// The animator's own object (or one below it) goes inactive at that time.
+        /// The animator's own object goes inactive at that time.
         /// </summary>
-        public static AnimationEvent Hide(float time, string path = "")
+        public static AnimationEvent Hide(float time)
         {
-            return new AnimationEvent { time = time, activeObject = path, active = false };
+            return new AnimationEvent { time = time, hide = true };
         }
 
         public static Animator Animate(GameObject go, RuntimeAnimatorController controller)

@@ -71,19 +71,10 @@ namespace UnityEngine
         [SerializeField]
         private bool trigger;
 
-        [SerializeField]
-        private Vector2 centerOffset;
-
         public bool isTrigger
         {
             get { return trigger; }
             set { trigger = value; }
-        }
-
-        public Vector2 offset
-        {
-            get { return centerOffset; }
-            set { centerOffset = value; }
         }
 
         internal virtual Rect WorldBounds()
@@ -95,7 +86,7 @@ namespace UnityEngine
 
     /// <summary>
     /// An axis-aligned box in world space: the size scaled by the object's scale, around its
-    /// position plus the offset.
+    /// position.
     /// </summary>
     public sealed class BoxCollider2D : Collider2D
     {
@@ -113,8 +104,7 @@ namespace UnityEngine
             Vector3 s = transform.lossyScale;
             Vector3 p = transform.position;
             float w = Math.Abs(boxSize.x * s.x), h = Math.Abs(boxSize.y * s.y);
-            float cx = p.x + offset.x * s.x, cy = p.y + offset.y * s.y;
-            return new Rect(cx - w / 2, cy - h / 2, w, h);
+            return new Rect(p.x - w / 2, p.y - h / 2, w, h);
         }
     }
 
@@ -265,16 +255,15 @@ namespace UnityEngine
 
     /// <summary>
     /// At its time an event calls functionName on the scripts of the animator's object (with
-    /// intParameter where the method takes one), or, when activeObject is set, sets that object
-    /// (a path below the animator's object, "" for the object itself) active or inactive.
+    /// intParameter where the method takes one), or, when hide is set, makes the animator's object
+    /// inactive.
     /// </summary>
     public sealed class AnimationEvent
     {
         public float time;
         public string functionName;
         public int intParameter;
-        public string activeObject;
-        public bool active;
+        public bool hide;
     }
 
     /// <summary>
@@ -396,17 +385,12 @@ namespace UnityEngine
 
         private void Fire(AnimationEvent e)
         {
-            if (e.activeObject == null)
+            if (e.hide)
             {
-                Engine.SendToObject(gameObject, e.functionName, e.intParameter);
+                gameObject.SetActive(false);
                 return;
             }
-            Transform target = transform;
-            foreach (string part in e.activeObject.Split('/', StringSplitOptions.RemoveEmptyEntries))
-            {
-                target = target?.Find(part);
-            }
-            target?.gameObject.SetActive(e.active);
+            Engine.SendToObject(gameObject, e.functionName, e.intParameter);
         }
     }
 
