@@ -16,7 +16,6 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Unset,
         Linear,
         OutQuad
     }
@@ -42,22 +41,26 @@ namespace DG.Tweening
         internal int loopsDone;
         internal Ease ease = Ease.OutQuad;
         internal TweenCallback onComplete;
-        internal Sequence owner;
 
         internal abstract void Begin();
 
         internal abstract void Goto(float time);
 
-        /// <summary>
-        /// Advances by deltaTime; true when the tween has finished all its loops.
-        /// </summary>
-        internal bool Step(float deltaTime)
+        internal void EnsureStarted()
         {
             if (!started)
             {
                 started = true;
                 Begin();
             }
+        }
+
+        /// <summary>
+        /// Advances by deltaTime; true when the tween has finished all its loops.
+        /// </summary>
+        internal bool Step(float deltaTime)
+        {
+            EnsureStarted();
             elapsed += deltaTime;
             while (elapsed >= duration)
             {
@@ -147,11 +150,7 @@ namespace DG.Tweening
             {
                 if (time >= start)
                 {
-                    if (!t.started)
-                    {
-                        t.started = true;
-                        t.Begin();
-                    }
+                    t.EnsureStarted();
                     t.Goto(Math.Min(time - start, t.duration));
                 }
                 else if (t.started)
@@ -222,9 +221,7 @@ namespace DG.Tweening
     {
         public static Sequence Sequence()
         {
-            Sequence s = new Sequence();
-            TweenManager.Add(s);
-            return s;
+            return Track(new Sequence());
         }
 
         public static Tweener To(DOSetter<float> setter, float startValue, float endValue, float duration)
@@ -330,11 +327,7 @@ namespace DG.Tweening
             }
             if (complete)
             {
-                if (!t.started)
-                {
-                    t.started = true;
-                    t.Begin();
-                }
+                t.EnsureStarted();
                 t.Goto(t.duration);
                 t.onComplete?.Invoke();
             }
@@ -351,7 +344,6 @@ namespace DG.Tweening
         public static Sequence Append(this Sequence s, Tween t)
         {
             TweenManager.Remove(t);
-            t.owner = s;
             s.items.Add(t);
             s.duration += t.duration;
             return s;
