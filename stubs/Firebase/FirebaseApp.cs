@@ -1,21 +1,7 @@
-// Stand-in for the Firebase core (namespace Firebase): an empty type for `using Firebase;`, and the task extension that
-// hands a continuation to the main thread.
+// Stand-in for the Firebase core: the task extension that hands a continuation to the main thread.
 using System;
 using System.Threading.Tasks;
 using UnityEngine;
-
-namespace Firebase
-{
-    /// <summary>
-    /// Only lets `using Firebase;` compile.
-    /// </summary>
-    public sealed class FirebaseApp
-    {
-        private FirebaseApp()
-        {
-        }
-    }
-}
 
 namespace Firebase.Extensions
 {

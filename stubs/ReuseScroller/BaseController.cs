@@ -39,11 +39,6 @@ public abstract class BaseController<T> : UIBehaviour
             }
         }
     }
-
-    protected override void Start()
-    {
-        base.Start();
-    }
 }
 
 public abstract class BaseCell<T> : UIBehaviour
