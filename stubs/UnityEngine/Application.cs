@@ -243,22 +243,16 @@ namespace UnityEngine
     /// </summary>
     public class PlayerPrefs
     {
+        private static readonly JsonSerializerOptions indented = new JsonSerializerOptions { WriteIndented = true };
         private static string file;
         private static bool dirty;
-        private static Dictionary<string, JsonNode> values = new Dictionary<string, JsonNode>();
+        private static JsonObject values = new JsonObject();
 
         internal static void Load(string path)
         {
             file = path;
             dirty = false;
-            values = new Dictionary<string, JsonNode>();
-            if (File.Exists(path))
-            {
-                foreach (KeyValuePair<string, JsonNode> pair in JsonNode.Parse(File.ReadAllText(path)).AsObject())
-                {
-                    values[pair.Key] = pair.Value?.DeepClone();
-                }
-            }
+            values = File.Exists(path) ? JsonNode.Parse(File.ReadAllText(path)).AsObject() : new JsonObject();
         }
 
         internal static void Flush()
@@ -267,12 +261,7 @@ namespace UnityEngine
             {
                 return;
             }
-            JsonObject all = new JsonObject();
-            foreach (KeyValuePair<string, JsonNode> pair in values)
-            {
-                all[pair.Key] = pair.Value?.DeepClone();
-            }
-            File.WriteAllText(file, all.ToJsonString(new JsonSerializerOptions { WriteIndented = true }));
+            File.WriteAllText(file, values.ToJsonString(indented));
             dirty = false;
         }
 
@@ -289,7 +278,7 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue)
         {
-            return values.TryGetValue(key, out JsonNode node) && node is JsonObject o && o.ContainsKey("int") ? (int)o["int"] : defaultValue;
+            return values.TryGetPropertyValue(key, out JsonNode node) && node is JsonObject o && o.ContainsKey("int") ? (int)o["int"] : defaultValue;
         }
 
         public static float GetFloat(string key)
@@ -299,7 +288,7 @@ namespace UnityEngine
 
         public static float GetFloat(string key, float defaultValue)
         {
-            return values.TryGetValue(key, out JsonNode node) && node is JsonObject o && o.ContainsKey("float") ? (float)o["float"] : defaultValue;
+            return values.TryGetPropertyValue(key, out JsonNode node) && node is JsonObject o && o.ContainsKey("float") ? (float)o["float"] : defaultValue;
         }
 
         public static string GetString(string key)
@@ -309,7 +298,7 @@ namespace UnityEngine
 
         public static string GetString(string key, string defaultValue)
         {
-            return values.TryGetValue(key, out JsonNode node) && node is JsonObject o && o.ContainsKey("string") ? (string)o["string"] : defaultValue;
+            return values.TryGetPropertyValue(key, out JsonNode node) && node is JsonObject o && o.ContainsKey("string") ? (string)o["string"] : defaultValue;
         }
 
         public static void SetInt(string key, int value)
