@@ -670,18 +670,35 @@ namespace UnityEngine
             Invoke(() =>
             {
                 DestroyRoots(true);
-                List<Component> built = new List<Component>();
-                deferred = built;
-                try
-                {
-                    Scenes[sceneName]();
-                }
-                finally
-                {
-                    deferred = null;
-                }
-                WakeUp(built);
+                Build(Scenes[sceneName]);
             });
+        }
+
+        /// <summary>
+        /// The components that build adds get Awake and OnEnable once it is done: at once, or
+        /// with the outer build's own when builds nest.
+        /// </summary>
+        private static void Build(Action build)
+        {
+            List<Component> previous = deferred;
+            List<Component> built = new List<Component>();
+            deferred = built;
+            try
+            {
+                build();
+            }
+            finally
+            {
+                deferred = previous;
+            }
+            if (previous != null)
+            {
+                previous.AddRange(built);
+            }
+            else
+            {
+                WakeUp(built);
+            }
         }
 
         /// <summary>
@@ -746,11 +763,8 @@ namespace UnityEngine
         {
             GameObject source = original as GameObject ?? (original as Component).gameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
-            List<Component> previous = deferred;
-            List<Component> built = new List<Component>();
-            deferred = built;
-            GameObject clone;
-            try
+            GameObject clone = null;
+            Build(() =>
             {
                 clone = CloneTree(source, parent, map, true);
                 foreach (KeyValuePair<Object, Object> pair in map.ToList())
@@ -760,19 +774,7 @@ namespace UnityEngine
                         CopyFields(pair.Key, pair.Value, pair.Key.GetType(), map);
                     }
                 }
-            }
-            finally
-            {
-                deferred = previous;
-            }
-            if (previous != null)
-            {
-                previous.AddRange(built);
-            }
-            else
-            {
-                WakeUp(built);
-            }
+            });
             return original is GameObject ? (T)(Object)clone : (T)map[original];
         }
 
