@@ -324,25 +324,21 @@ namespace Player
                 {
                     case UIHelpChangeDirection d:
                         Fill(d, bar, "BtnChangeDirection", "PanelChooseDirection");
-                        d.PanelChooseDirection.AddComponent<Image>();
-                        d.PanelChooseDirection.AddComponent<Button>();
+                        ChoicePanel(d, d.PanelChooseDirection, "BtnLeft", "BtnRight", "BtnUp", "BtnDown", "BtnX");
                         d.AnimatorChangeDirection = Animate(d.PanelChooseDirection, Controller("None", Clip("None", 0),
                             Clip("Left", 1, Hide(1)), Clip("Right", 1, Hide(1)), Clip("Up", 1, Hide(1)), Clip("Down", 1, Hide(1)), Clip("CancelHelpDirection", 0.3f, Hide(0.3f))));
-                        Fill(d, d.PanelChooseDirection.transform, "BtnLeft", "BtnRight", "BtnUp", "BtnDown", "BtnX");
-                        Fill(h, d.PanelChooseDirection.transform, "PanelIgnoreClick", "TxtDesEmptyBoard");
-                        d.PanelChooseDirection.SetActive(false);
                         break;
                     case UIHelpSwitchItems w:
                         Fill(w, bar, "BtnSwitchItems", "PanelSwitchItems");
-                        ChoicePanel(h, w.PanelSwitchItems, w, "BtnX");
+                        ChoicePanel(w, w.PanelSwitchItems, "BtnX");
                         break;
                     case UIHelpRemoveItem r:
                         Fill(r, bar, "BtnDestroyItem", "PanelDestroyItems");
-                        ChoicePanel(h, r.PanelDestroyItems, r, "BtnX");
+                        ChoicePanel(r, r.PanelDestroyItems, "BtnX");
                         break;
                     case UIHelpRainbow m:
                         Fill(m, bar, "BtnHelpRainbow", "PanelHelpRainbow");
-                        ChoicePanel(h, m.PanelHelpRainbow, m, "BtnX");
+                        ChoicePanel(m, m.PanelHelpRainbow, "BtnX");
                         break;
                 }
                 Fill(h, bar, "BGTimeUseHelp", "BtnPlusHelp", "BtnLock", "PanelBonusGameOver", "ParticleBonusScore", "PanelBuyTimeUse");
@@ -380,13 +376,13 @@ namespace Player
         }
 
         /// <summary>
-        /// The panel that asks for a board cell: its backdrop is a button that cancels.
+        /// The panel that asks for a board cell or a wind: its backdrop is a button that cancels.
         /// </summary>
-        private static void ChoicePanel(UIBuyHelp help, GameObject panel, object owner, string closeButton)
+        private static void ChoicePanel(UIBuyHelp help, GameObject panel, params string[] buttons)
         {
             panel.AddComponent<Image>();
             panel.AddComponent<Button>();
-            Fill(owner, panel.transform, closeButton);
+            Fill(help, panel.transform, buttons);
             Fill(help, panel.transform, "PanelIgnoreClick", "TxtDesEmptyBoard");
             panel.SetActive(false);
         }
