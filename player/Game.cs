@@ -137,7 +137,7 @@ namespace Player
         /// </summary>
         public void Drag(int slot, int row, int col)
         {
-            Block piece = new[] { GameLogic.Instance.Block1, GameLogic.Instance.Block2, GameLogic.Instance.Block3 }[slot - 1];
+            Block piece = Slot(slot);
             if (!piece.gameObject.activeInHierarchy)
             {
                 throw new ArgumentException("slot " + slot + " holds no piece");
@@ -209,10 +209,18 @@ namespace Player
             return (float)Math.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y));
         }
 
-        private static Block Cell(int row, int col)
+        public static Block Cell(int row, int col)
         {
             return ScreenPrinter.BoardCells().FirstOrDefault(b => b.Row == row && b.Col == col)
                 ?? throw new ArgumentException("no board cell " + row + "," + col);
+        }
+
+        /// <summary>
+        /// Slot piece 1, 2 or 3.
+        /// </summary>
+        public static Block Slot(int index)
+        {
+            return new[] { GameLogic.Instance.Block1, GameLogic.Instance.Block2, GameLogic.Instance.Block3 }[index - 1];
         }
 
         /// <summary>

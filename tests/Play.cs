@@ -85,13 +85,12 @@ namespace Tests
 
         public Block Cell(int row, int col)
         {
-            return Logic.Map.transform.Cast<Transform>().Select(t => t.GetComponent<Block>())
-                .First(b => b != null && b.gameObject.activeInHierarchy && b.Row == row && b.Col == col);
+            return Game.Cell(row, col);
         }
 
         public Block Slot(int index)
         {
-            return new[] { Logic.Block1, Logic.Block2, Logic.Block3 }[index - 1];
+            return Game.Slot(index);
         }
 
         /// <summary>
