@@ -1,6 +1,5 @@
 // Stand-in for the AppsFlyer plugin (global AppsFlyer): each rich event is written to Player.log.
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 public static class AppsFlyer
@@ -17,7 +16,6 @@ public static class AppsFlyer
 
     public static void trackRichEvent(string eventName, Dictionary<string, string> eventValues)
     {
-        string values = eventValues == null ? string.Empty : string.Concat(eventValues.Select(v => " " + v.Key + "=" + v.Value));
-        Debug.Log("[AppsFlyer] event " + eventName + values);
+        Debug.Log("[AppsFlyer] event " + eventName + Debug.Pairs(eventValues));
     }
 }

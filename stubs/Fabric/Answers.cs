@@ -1,7 +1,5 @@
 // Stand-in for Fabric Answers (Fabric.Answers): each custom event and purchase is written to Player.log.
-using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -11,7 +9,7 @@ namespace Fabric.Answers
     {
         public static void LogCustom(string eventName, Dictionary<string, object> customAttributes = null)
         {
-            Debug.Log("[Fabric] event " + eventName + Format(customAttributes));
+            Debug.Log("[Fabric] event " + eventName + Debug.Pairs(customAttributes));
         }
 
         public static void LogPurchase(decimal? price = null, string currency = null, bool? success = null, string itemName = null, string itemType = null, string itemId = null, Dictionary<string, object> customAttributes = null)
@@ -24,12 +22,7 @@ namespace Fabric.Answers
                 { "itemType", itemType },
                 { "itemId", itemId }
             };
-            Debug.Log("[Fabric] purchase " + itemName + Format(fields.Where(f => f.Value != null)) + Format(customAttributes));
-        }
-
-        private static string Format(IEnumerable<KeyValuePair<string, object>> attributes)
-        {
-            return attributes == null ? string.Empty : string.Concat(attributes.Select(a => " " + a.Key + "=" + Convert.ToString(a.Value, CultureInfo.InvariantCulture)));
+            Debug.Log("[Fabric] purchase " + itemName + Debug.Pairs(fields.Where(f => f.Value != null)) + Debug.Pairs(customAttributes));
         }
     }
 }

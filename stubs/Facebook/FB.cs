@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Linq;
 using UnityEngine;
 
 namespace Facebook.Unity
@@ -60,12 +59,12 @@ namespace Facebook.Unity
         public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
         {
             string sum = valueToSum.HasValue ? " valueToSum=" + valueToSum.Value.ToString(CultureInfo.InvariantCulture) : string.Empty;
-            Debug.Log("[Facebook] event " + logEvent + sum + Format(parameters));
+            Debug.Log("[Facebook] event " + logEvent + sum + Debug.Pairs(parameters));
         }
 
         public static void LogPurchase(float logPurchase, string currency = null, Dictionary<string, object> parameters = null)
         {
-            Debug.Log("[Facebook] purchase " + logPurchase.ToString(CultureInfo.InvariantCulture) + " " + currency + Format(parameters));
+            Debug.Log("[Facebook] purchase " + logPurchase.ToString(CultureInfo.InvariantCulture) + " " + currency + Debug.Pairs(parameters));
         }
 
         /// <summary>
@@ -80,11 +79,6 @@ namespace Facebook.Unity
                 Debug.Log("[Facebook] shared " + contentURL + " as " + postId);
                 callback?.Invoke(new ShareResult(postId));
             });
-        }
-
-        private static string Format(Dictionary<string, object> parameters)
-        {
-            return parameters == null ? string.Empty : string.Concat(parameters.Select(p => " " + p.Key + "=" + Convert.ToString(p.Value, CultureInfo.InvariantCulture)));
         }
 
         private sealed class ShareResult : IShareResult

@@ -1,6 +1,5 @@
 // Stand-in for the Flurry plugin (namespace KHD): each event and payment is written to Player.log.
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 namespace KHD
@@ -37,7 +36,7 @@ namespace KHD
 
         public void LogEventWithParameters(string eventName, Dictionary<string, string> parameters)
         {
-            Debug.Log("[Flurry] event " + eventName + FlurryAnalyticsAndroid.Format(parameters));
+            Debug.Log("[Flurry] event " + eventName + Debug.Pairs(parameters));
         }
     }
 
@@ -47,12 +46,7 @@ namespace KHD
         {
             Debug.Log(string.Format(System.Globalization.CultureInfo.InvariantCulture,
                 "[Flurry] payment {0} productId={1} quantity={2} price={3} currency={4} transactionId={5}{6}",
-                productName, productId, quantity, price, currency, transactionId, Format(parameters)));
-        }
-
-        internal static string Format(Dictionary<string, string> parameters)
-        {
-            return parameters == null ? string.Empty : string.Concat(parameters.Select(p => " " + p.Key + "=" + p.Value));
+                productName, productId, quantity, price, currency, transactionId, Debug.Pairs(parameters)));
         }
     }
 }

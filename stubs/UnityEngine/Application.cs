@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -235,6 +236,14 @@ namespace UnityEngine
         {
             Engine.Errors.Add(e.GetType().Name + ": " + e.Message);
             Log("Exception: " + e);
+        }
+
+        /// <summary>
+        /// " key=value" for each pair, as the SDK stand-ins log their parameters; empty for null.
+        /// </summary>
+        internal static string Pairs<T>(IEnumerable<KeyValuePair<string, T>> pairs)
+        {
+            return pairs == null ? string.Empty : string.Concat(pairs.Select(p => " " + p.Key + "=" + Convert.ToString(p.Value, System.Globalization.CultureInfo.InvariantCulture)));
         }
     }
 
